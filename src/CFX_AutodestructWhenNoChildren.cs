@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CFX_AutodestructWhenNoChildren : MonoBehaviour
+{
+	void Update () {
+		// Checked every frame. An object with no children is destroyed on its first Update.
+		if(transform.GetChildCount()==0) {
+			GameObject.Destroy(gameObject);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Gives WeaponAudio a shared scene instance through Singleton.
+/// </summary>
+public class WeaponAudio : Singleton<WeaponAudio> {
+}
