@@ -539,7 +539,7 @@ public class WeaponController : Singleton<WeaponController>
 
             // When the preview is within 1 unit of the show target on both x and y, it is pushed
             // up. For x 0.5 away and y 0.2 above, the lift is 0.5 * 0.8 * 1.05 = 0.42.
-            if (Singleton<CharacterChangeController>.Instance.CurrentCharacter.charState == Character.CharState.CS_NORMAL)
+            if (Singleton<CharacterChangeController>.Instance.CurrentCharacter.charState == Character.CharState.CS_ANIM)
             {
                 float yLimit = targetScreenPos.y - targetShowWeapon.position.y;
                 float yMaxLimit = 1.0f;

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows and hides the mini-game panel. During the tutorial its buttons keep their colliders but do
+/// not start a game.
+/// </summary>
+public class GuiMiniGamePanelController : MonoBehaviour
+{
+    public GameObject m_panel;
+    public UIButtonMessage[] m_buttons;
+
+    public void Show()
+    {
+        m_panel.SetActive(true);
+        if (GuiEventer.OnShwoMiniGamePanel != null)
+            GuiEventer.OnShwoMiniGamePanel();
+    }
+
+    public void Hide()
+    {
+        m_panel.SetActive(false);
+    }
+
+    public void SetDisableInBriginf(bool isDisable)
+    {
+        foreach (UIButtonMessage button in m_buttons)
+            button.enabled = !isDisable;
+    }
+}

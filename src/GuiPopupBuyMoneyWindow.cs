@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Popup shown while coins are being bought.
+/// </summary>
+public class GuiPopupBuyMoneyWindow : GuiPopupWindow
+{
+    public void ShowWindow()
+    {
+        Open();
+    }
+}

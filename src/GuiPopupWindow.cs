@@ -1,0 +1,54 @@
+using UnityEngine;
+
+/// <summary>
+/// Popup window. While it is open InputController.isFocus is set, so the scene ignores input.
+/// </summary>
+public class GuiPopupWindow : MonoBehaviour
+{
+    public enum WindowType
+    {
+        PWT_MONEY,
+    }
+
+    public GameObject m_window;
+    public UILabel m_messageLabel;
+
+    private WindowType m_windowType;
+
+    public WindowType windowType
+    {
+        get { return m_windowType; }
+    }
+
+    public bool isShowed
+    {
+        get { return m_window.activeSelf; }
+    }
+
+    public void ShowWindow(WindowType type)
+    {
+        ShowWindow(type, string.Empty);
+    }
+
+    public void ShowWindow(WindowType type, string message)
+    {
+        m_windowType = type;
+        if (m_messageLabel != null && message != string.Empty)
+            m_messageLabel.text = message;
+        Open();
+    }
+
+    public void CloseWindow()
+    {
+        m_window.SetActive(false);
+        InputController.Instance.isFocus = false;
+    }
+
+    protected void Open()
+    {
+        m_window.SetActive(true);
+        InputController.Instance.isFocus = true;
+        if (GuiEventer.OnShowPopupWindow != null)
+            GuiEventer.OnShowPopupWindow(m_window);
+    }
+}
