@@ -41,7 +41,7 @@ public static partial class Scene
         character.idleSpeed = 1f;
         character.leftHitAnim = Clip("hit_left", 0.5f);
         character.rightHitAnim = Clip("hit_right", 0.5f);
-        character.rndClips = new[] { Clip("scratch", 1.5f), Clip("yawn", 2f) };
+        character.rndClips = new[] { Clip("scratch", 0.6f), Clip("yawn", 0.7f) };
         foreach (AnimationClip clip in new[] { character.idleAnim, character.leftHitAnim, character.rightHitAnim, character.rndClips[0], character.rndClips[1] })
             animation.AddClip(clip, clip.name);
         character.charMask = 1 << LayerChar;

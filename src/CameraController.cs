@@ -91,6 +91,8 @@ public class CameraController : Singleton<CameraController> {
 	}
 
 	void LateUpdate() {
+		UpdateDragFinger();
+
 		if (!m_cameraFollowWeapon) {
 			if (Singleton<CharacterChangeController>.Instance.CurrentCharacter.charState != Character.CharState.CS_RAGDOLL_DRAG) {
 				Follow();

@@ -340,6 +340,8 @@ public class Character : MonoBehaviour, ISlideListener
         
         if (IsZeroStrength)
             StartCoroutine("SetStartRagdoll");
+        else if (isStartStateRagdoll)
+            SetState(CharState.CS_RAGDOLL_FREE);
     }
 
     void Update()

@@ -20,7 +20,7 @@ public class ClothesController : Singleton<ClothesController> {
 
 
 	
-	private void OnApplicationQPause(bool statePause) {
+	private void OnApplicationPause(bool statePause) {
 		if (statePause) {
 			Save();
 		}

@@ -4,7 +4,7 @@ public class MoneyBar : Singleton<MoneyBar>
 {
     public int money
     {
-		get { return 88888888; }
+		get { return m_money; }
     }
     
 	public int moneyEarned

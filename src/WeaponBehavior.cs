@@ -10,6 +10,8 @@ public class WeaponBehavior : MonoBehaviour
     public float particleOffsetOnDir = 0.05f;
     public bool isBloodFountain;
 
+    private bool m_isHit;
+
     /// <summary>
     /// Direction from the camera to the weapon.
     /// </summary>
@@ -21,8 +23,10 @@ public class WeaponBehavior : MonoBehaviour
     private void OnCollisionEnter(Collision collision)
     {
         CharacterBone bone = collision.collider.GetComponent<CharacterBone>();
-        if (bone != null && bone.character != null && enabled)
+        // A weapon hurts the character once; afterwards it only falls against the body.
+        if (bone != null && bone.character != null && enabled && !m_isHit)
         {
+            m_isHit = true;
             Vector3 direction = collision.relativeVelocity.normalized;
             if (direction == Vector3.zero)
                 direction = CameraDirection();

@@ -155,9 +155,11 @@ namespace UnityEngine
         public static void Quit()
         {
             Engine.Broadcast("OnApplicationQuit");
-            foreach (GameObject go in Engine.s_objects.ToArray())
-                if (go.transform.parent == null)
-                    Engine.Destroy(go);
+            List<GameObject> roots = Engine.s_objects.FindAll(go => go.transform.parent == null);
+            foreach (GameObject go in roots)
+                Engine.Deactivate(go);
+            foreach (GameObject go in roots)
+                Engine.Destroy(go);
             Engine.ProcessDestroys();
             PlayerPrefs.Save();
         }

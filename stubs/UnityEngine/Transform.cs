@@ -31,7 +31,11 @@ namespace UnityEngine
                     m_parent.m_children.Remove(this);
                 m_parent = value;
                 if (value != null)
+                {
                     value.m_children.Add(this);
+                    if (value.gameObject.m_isAsset && !gameObject.m_isAsset)
+                        Engine.MarkAsset(gameObject);
+                }
                 position = pos;
                 rotation = rot;
                 Vector3 parentScale = value != null ? value.lossyScale : Vector3.one;
