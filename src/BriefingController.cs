@@ -177,6 +177,7 @@ public class BriefingController : Singleton<BriefingController>
         }
         else
         {
+            Singleton<FlurryController>.Instance.TutorialCompleted();
             EndBriefing();
         }
     }

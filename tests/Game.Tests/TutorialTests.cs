@@ -41,6 +41,7 @@ public class TutorialTests
         Assert.True(InputController.Instance.m_inputRecognizers.activeSelf);
         Assert.True(Scene.Find("RopeButton").collider.enabled);
         Assert.False(Scene.Find("BannerHide").activeSelf);
+        Assert.Contains(Flurry.Events, e => e.Name == "Tutorial_Completed");
         TestGame.NoErrors();
 
         Host.Quit();
