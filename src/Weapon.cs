@@ -77,17 +77,21 @@ public class Weapon : MonoBehaviour
     public void Shotting()
     {
         Transform from = (muzzle != null) ? muzzle : transform;
-        Shotting(from.position, transform.forward);
+        Shotting(from.position, -transform.forward);
     }
 
+    /// <summary>
+    /// direction points from the target back toward the shooter, as the sniper aim passes it; the
+    /// bullet flies the opposite way.
+    /// </summary>
     public void Shotting(Vector3 position, Vector3 direction)
     {
         if (bulletPrefab == null || Time.time - m_lastShotTime < shotRate)
             return;
         m_lastShotTime = Time.time;
 
-        WeaponBullet bullet = (WeaponBullet)Instantiate(bulletPrefab, position, Quaternion.LookRotation(direction));
-        bullet.Fire(direction);
+        WeaponBullet bullet = (WeaponBullet)Instantiate(bulletPrefab, position, Quaternion.LookRotation(-direction));
+        bullet.Fire(-direction);
         EventManager.NotifyCreatedBullet(bullet);
     }
 
