@@ -80,7 +80,7 @@ public static partial class Scene
         character.hatPivot = Make("HatPivot", head.transform, 0f, 0.15f, 0f, 0).transform;
         character.targetHead = Make("TargetHead", head.transform, 0f, 0f, 0f, 0).transform;
         character.targetWeapon = Make("TargetWeapon", spine.transform, 0f, 0f, 0f, 0).transform;
-        character.targetShowWeapon = Make("TargetShowWeapon", spine.transform, 0f, 0f, 0.5f, 0).transform;
+        character.targetShowWeapon = Make("TargetShowWeapon", spine.transform, 0f, 0f, 0f, 0).transform;
         foreach (GameObject bone in new[] { head, spine })
         {
             Decal(bone, model, DecalSystem.SideDecal.SD_FRONT, 0f);
@@ -141,6 +141,7 @@ public static partial class Scene
         Add<Rigidbody>(bullet);
         gun.bulletPrefab = Add<WeaponBullet>(bullet);
         gun.bulletPrefab.damage = 0.5f;
+        gun.bulletPrefab.speed = 6f;
         gun.muzzle = Make("Muzzle", gun.transform, 0f, 0f, 0.15f).transform;
         weapons.Add(gun);
 
