@@ -84,7 +84,7 @@ public static partial class Scene
         CameraController rig = Controller<CameraController>("CameraRig");
         rig.m_minPosition = new Vector3(0f, 0f, -3f);
         rig.m_maxPosition = new Vector3(0f, 0f, 0.5f);
-        rig.m_distantionToTurnCamera = 1f;
+        rig.m_distantionToTurnCamera = 0.5f;
         rig.m_minAngle = 10f;
         rig.m_maxAngle = 350f;
         rig.m_isCorrectedScreenColliders = true;
