@@ -253,7 +253,7 @@ public class CameraController : Singleton<CameraController> {
 				dest.z = m_minPosition.z;
 			}
 			
-			PositionZ = transform.position.z - m_minPosition.z;
+			PositionZ = dest.z - m_minPosition.z;
 		}
 
 
