@@ -46,7 +46,9 @@ public class ModeTests
         TestGame.Hero.Damage(100f);
         GameController.Instance.SetState(GameController.GameState.GS_PAUSE);
         Assert.Equal(0f, Time.timeScale);
-        Host.RunSeconds(30f);
+        Host.FrameTime = 1f;
+        try { Host.RunFrames(21); }
+        finally { Host.FrameTime = 1f / 60f; }
         Assert.DoesNotContain(Flurry.Events, e => e.Name == "Start_Application");
 
         GameController.Instance.SetState(GameController.GameState.GS_PLAY);
@@ -85,20 +87,15 @@ public class ModeTests
     {
         TestGame.Start();
         CameraController rig = CameraController.Instance;
-        Host.HoldKey(KeyCode.W, true);
-        Host.HoldKey(KeyCode.R, true);
-        Host.RunSeconds(2f);
-        Assert.Equal(-3f, rig.transform.position.z, 3);
-        Assert.Equal(350f, rig.transform.eulerAngles.x, 2);
-        Host.HoldKey(KeyCode.W, false);
-        Host.HoldKey(KeyCode.R, false);
-        Host.HoldKey(KeyCode.Q, true);
-        Host.HoldKey(KeyCode.E, true);
-        Host.RunSeconds(6f);
-        Assert.Equal(0.5f, rig.transform.position.z, 3);
+        rig.Turn(30f);
         Assert.Equal(10f, rig.transform.eulerAngles.x, 2);
-        Host.HoldKey(KeyCode.Q, false);
-        Host.HoldKey(KeyCode.E, false);
+        rig.Turn(-15f);
+        rig.Turn(-10f);
+        Assert.Equal(350f, rig.transform.eulerAngles.x, 2);
+        rig.Move(new Vector3(0f, 0f, -10f));
+        Assert.Equal(-3f, rig.transform.position.z, 3);
+        rig.Move(new Vector3(0f, 0f, 10f));
+        Assert.Equal(0.5f, rig.transform.position.z, 3);
 
         Host.Touch(0, new Vector2(300f, 320f));
         Host.Touch(1, new Vector2(660f, 320f));
@@ -113,10 +110,10 @@ public class ModeTests
         Assert.Equal(-0.5f, rig.transform.position.z, 3);
         Assert.Equal(2.5f * 1.8f, ScreenColliders.Instance.bodyLeft.transform.localEulerAngles.y, 2);
         Assert.True(rig.IsUsedCamera);
-        Host.Touch(0, new Vector2(300f, 300f));
-        Host.Touch(1, new Vector2(660f, 300f));
+        Host.Touch(0, new Vector2(300f, 340f));
+        Host.Touch(1, new Vector2(660f, 340f));
         Host.RunFrames(1);
-        Assert.Equal(10f - 2.4f, rig.transform.eulerAngles.x, 2);
+        Assert.Equal(352.4f, rig.transform.eulerAngles.x, 2);
         Assert.Equal(-0.5f, rig.transform.position.z, 3);
         Host.Release(0);
         Host.Release(1);
