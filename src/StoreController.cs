@@ -79,4 +79,9 @@ public class StoreController : Singleton<StoreController>
     {
         HideStore(true);
     }
+
+    private void CloseStore()
+    {
+        HideStore(true);
+    }
 }
