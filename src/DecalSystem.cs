@@ -95,6 +95,7 @@ public class DecalSystem : Singleton<DecalSystem>
                 m_DecalProjectors.RemoveAt(m_DecalProjectors.Count - 1);
             }
             m_VertexColors.Clear();
+            m_BoundDecalProjectors.Clear();
             m_Decals.UpdateSkinnedDecalsMeshes(m_DecalsMesh);
         }
         
