@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Turns the gestures aimed at it into the game's actions: a tap creates the current weapon, a drag
@@ -21,7 +22,8 @@ public class InputController : Singleton<InputController>
     [HideInInspector]
     public bool isFocus;
 
-    private bool m_isDragRagdoll;
+    // Each finger that drags the ragdoll holds the character's joint of the same index.
+    private List<int> m_dragRagdollFingers = new List<int>();
     private bool m_isShooting;
     private Vector3 m_shotPosition;
 
@@ -58,18 +60,21 @@ public class InputController : Singleton<InputController>
         WeaponController weaponController = Singleton<WeaponController>.Instance;
         Vector3 position = gesture.Position;
         Vector3 startPosition = gesture.StartPosition;
+        int finger = (gesture.Fingers.Count > 0) ? gesture.Fingers[0].Index : 0;
 
         switch (gesture.Phase)
         {
             case ContinuousGesturePhase.Started:
                 if (isRagdollControlEnabled && character.charState != Character.CharState.CS_ANIM && character.PickRagdoll(startPosition))
                 {
-                    character.SetState(Character.CharState.CS_RAGDOLL_DRAG);
-                    m_isDragRagdoll = character.UpdatePickRagdoll(startPosition);
-                    if (!m_isDragRagdoll)
-                        character.RemoveRagdollJoint(0);
+                    character.SetState(Character.CharState.CS_RAGDOLL_DRAG, finger);
+                    if (character.UpdatePickRagdoll(startPosition, finger))
+                    {
+                        m_dragRagdollFingers.Add(finger);
+                        UpdateDragRagdoll(character, position, finger);
+                    }
                     else
-                        UpdateDragRagdoll(character, position);
+                        character.RemoveRagdollJoint(finger);
                 }
                 else if (isWeaponControlEnabled && weaponController.IsShotingCurrentWeapon)
                 {
@@ -81,14 +86,18 @@ public class InputController : Singleton<InputController>
                 break;
 
             case ContinuousGesturePhase.Updated:
-                if (m_isDragRagdoll)
-                    UpdateDragRagdoll(character, position);
+                if (m_dragRagdollFingers.Contains(finger))
+                    UpdateDragRagdoll(character, position, finger);
                 else if (m_isShooting)
                     m_shotPosition = position;
                 break;
 
             case ContinuousGesturePhase.Ended:
-                if (m_isDragRagdoll || m_isShooting)
+                if (m_dragRagdollFingers.Remove(finger))
+                {
+                    character.RemoveRagdollJoint(finger);
+                }
+                else if (m_isShooting)
                 {
                     EndDrag();
                 }
@@ -103,25 +112,25 @@ public class InputController : Singleton<InputController>
         }
     }
 
-    private void UpdateDragRagdoll(Character character, Vector3 position)
+    private void UpdateDragRagdoll(Character character, Vector3 position, int finger)
     {
-        if (!character.UpdateDragRagdoll(position))
+        if (!character.UpdateDragRagdoll(position, finger))
         {
-            character.RemoveRagdollJoint(0);
-            m_isDragRagdoll = false;
+            character.RemoveRagdollJoint(finger);
+            m_dragRagdollFingers.Remove(finger);
         }
     }
 
     private void EndDrag()
     {
-        if (m_isDragRagdoll)
-            Singleton<CharacterChangeController>.Instance.CurrentCharacter.RemoveRagdollJoint(0);
+        foreach (int finger in m_dragRagdollFingers)
+            Singleton<CharacterChangeController>.Instance.CurrentCharacter.RemoveRagdollJoint(finger);
         if (m_isShooting)
         {
             Singleton<WeaponController>.Instance.ShotWeaponSetActive(false);
             m_isShotWeaponInit = false;
         }
-        m_isDragRagdoll = false;
+        m_dragRagdollFingers.Clear();
         m_isShooting = false;
     }
 

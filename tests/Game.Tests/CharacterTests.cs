@@ -168,6 +168,35 @@ public class CharacterTests
     }
 
     [Fact]
+    public void SecondFingerPicksAnotherBoneAndLetsGoWhenFarFromTheFirst()
+    {
+        TestGame.Start();
+        Character hero = TestGame.Hero;
+        hero.Damage(10f);
+        Host.RunSeconds(1f);
+        Vector2 pelvis = TestGame.ScreenOf(hero.pelvis), head = TestGame.ScreenOf(hero.headBody.transform);
+        Host.Touch(0, pelvis);
+        Host.Touch(1, head);
+        Host.RunFrames(1);
+        Host.Touch(0, pelvis + new Vector2(0f, 15f));
+        Host.Touch(1, head + new Vector2(0f, 15f));
+        Host.RunFrames(1);
+        Rigidbody first = hero.m_jointObjects[0].ConnectedBody, second = hero.m_jointObjects[1].ConnectedBody;
+        Assert.NotNull(second);
+        Assert.NotSame(first, second);
+
+        for (int i = 1; i <= 30 && hero.m_jointObjects[1].ConnectedBody != null; i++)
+        {
+            Host.Touch(1, head + new Vector2(-20f * i, 15f));
+            Host.RunFrames(1);
+        }
+        Assert.Null(hero.m_jointObjects[1].ConnectedBody);
+        Assert.Same(first, hero.m_jointObjects[0].ConnectedBody);
+        Assert.Equal(Character.CharState.CS_RAGDOLL_DRAG, hero.charState);
+        TestGame.NoErrors();
+    }
+
+    [Fact]
     public void IdleClipsPlayAndSoundsFollowTheAudioSwitch()
     {
         TestGame.Start();

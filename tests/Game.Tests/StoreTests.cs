@@ -134,6 +134,8 @@ public class StoreTests
 
         Restart();
         Assert.Equal(5, HeartButton.Instance.HeartCount);
+        HeartButton.Instance.AddHearts(95);
+        Assert.Equal("99+", HeartButton.Instance.lable.text);
         TestGame.NoErrors();
     }
 

@@ -201,6 +201,20 @@ public class WeaponTests
     }
 
     [Fact]
+    public void SniperAimIsClampedToTheDirectionLimits()
+    {
+        TestGame.Start();
+        Weapons.SetWeapon("Ball");
+        Weapons.m_isSniperMode = true;
+        Weapons.m_maxLimitSniperDirection = new Vector3(0.1f, 0.1f, 0.5f);
+        Weapons.m_minLimitSniperDirection = new Vector3(-0.1f, -0.1f, -1f);
+        Vector3 f = Weapons.InitWeapon(Vector3.zero, null, Vector3.zero).transform.forward;
+        Assert.InRange(f.x / -f.z, 0.09f, 0.125f);
+        Assert.InRange(f.y / f.z, 0.09f, 0.125f);
+        Assert.True(CameraController.Instance.IsFollowWeapon);
+    }
+
+    [Fact]
     public void ControllerRefusesUnknownNamesAndImpossibleThrowsAndKeepsOneShootingPreview()
     {
         TestGame.Start();
