@@ -13,6 +13,11 @@ public static class Program
     public static void Main(string[] args)
     {
         Scene.Load("playerprefs.txt");
+        // The console stands for the device and the ad server: it can record and offers one hotlink.
+        Everyplay.AnnounceReadyForRecording(true);
+        ChartboostManager.AnnounceInitComplete();
+        Velvovex.AdServer.AddHotlink("http://localhost/more-games", new Texture2D(64, 64));
+        Velvovex.AdServerCustomManager.AnnouncePropertiesLoaded();
         Console.WriteLine(Usage);
         string line;
         while ((line = Console.ReadLine()) != null)

@@ -59,13 +59,13 @@ public static partial class Scene
         gameController.backScreenTweenColor = tween;
 
         // Popups.
-        inputController.guiPopupWindow = Popup<GuiPopupWindow>("PopupWindow", "MoneyPopup", "CloseMoneyPopup", "CloseWindow", null);
-        inputController.guiPopupWindow.m_messageLabel = Label("MoneyPopupLabel", Find("MoneyPopup").transform, "NOT ENOUGH MONEY");
-        GuiPopupWindowMiniGame miniGamePopup = Popup<GuiPopupWindowMiniGame>("MiniGamePopup", "MiniGameWindow", "BackButton", "OnBack", Find("ragdoll"));
+        inputController.guiPopupWindow = Popup<GuiPopupWindow>("PopupWindow", "MoneyPopup", "CloseMoneyPopup", "CloseWindow", null, "NOT ENOUGH MONEY");
+        inputController.guiPopupWindow.m_messageLabel = Find("PopupWindowLabel").GetComponent<UILabel>();
+        GuiPopupWindowMiniGame miniGamePopup = Popup<GuiPopupWindowMiniGame>("MiniGamePopup", "MiniGameWindow", "BackButton", "OnBack", Find("ragdoll"), "RAGDOLL GAME");
         gameController.popupWinodwMiniGame = miniGamePopup;
         Find("ragdoll").GetComponent<MiniGameController>().popupWindow = miniGamePopup;
-        GuiPopupBuyMoneyWindow buyMoney = Popup<GuiPopupBuyMoneyWindow>("BuyMoneyPopup", "BuyMoneyWindow", "CloseBuyMoney", "CloseWindow", null);
-        GuiPopupWindowScreenshot screenshot = Popup<GuiPopupWindowScreenshot>("ScreenshotPopup", "ScreenshotWindow", "CloseScreenshot", "CloseWindow", null);
+        GuiPopupBuyMoneyWindow buyMoney = Popup<GuiPopupBuyMoneyWindow>("BuyMoneyPopup", "BuyMoneyWindow", "CloseBuyMoney", "CloseWindow", null, "BUYING COINS");
+        GuiPopupWindowScreenshot screenshot = Popup<GuiPopupWindowScreenshot>("ScreenshotPopup", "ScreenshotWindow", "CloseScreenshot", "CloseWindow", null, "SCREENSHOT SAVED");
 
         // Mini-game panel with the "ragdoll" game button.
         GameObject panelController = Make("MiniGamePanelController", s_uiRoot);
@@ -113,11 +113,12 @@ public static partial class Scene
         BuildServices(screenshot);
     }
 
-    static T Popup<T>(string name, string window, string closeButton, string closeFunction, GameObject closeTarget) where T : GuiPopupWindow
+    static T Popup<T>(string name, string window, string closeButton, string closeFunction, GameObject closeTarget, string text) where T : GuiPopupWindow
     {
         GameObject go = Make(name, s_uiRoot);
         T popup = Add<T>(go);
         popup.m_window = Make(window, go.transform);
+        Label(name + "Label", popup.m_window.transform, text);
         Button(closeButton, popup.m_window.transform, closeTarget != null ? closeTarget : go, closeFunction);
         popup.m_window.SetActive(false);
         return popup;
