@@ -182,10 +182,10 @@ public class ServiceTests
         Assert.True(Scene.Click("ShareButton"));
         Dictionary<string, string> shared = FacebookCombo.LastDialogParameters;
         Assert.Equal("stream.publish", FacebookCombo.LastDialogMethod);
-        Assert.EndsWith("?id=com.example.slapragdoll", shared["link"]);
-        Assert.Equal("Slap The Ragdoll", shared["name"]);
+        Assert.EndsWith("?id=com.example.ragdollgame", shared["link"]);
+        Assert.Equal("Ragdoll Game", shared["name"]);
         Assert.Equal("http://localhost/icon.png", shared["picture"]);
-        Assert.StartsWith("Have you ever dreamed to Slap The Ragdoll?", shared["caption"]);
+        Assert.StartsWith("Have you ever dreamed to Ragdoll Game?", shared["caption"]);
         TestGame.NoErrors();
     }
 
@@ -200,7 +200,7 @@ public class ServiceTests
         Assert.Equal("Stop", Recording());
         Assert.True(Scene.Click("StopButton"));
         Assert.Equal("RecordShare", Recording());
-        Assert.Equal("Slap The Ragdoll", Everyplay.Metadata["Title"]);
+        Assert.Equal("Ragdoll Game", Everyplay.Metadata["Title"]);
         Assert.True(Scene.Click("ShareRecordButton"));
         Assert.Equal("PlayLastRecording", Everyplay.Calls[Everyplay.Calls.Count - 1]);
         Everyplay.AnnounceReadyForRecording(false);
