@@ -156,12 +156,7 @@ public static partial class Scene
         Transform panel = Find("WeaponsPanel").transform;
         foreach (Weapon weapon in weapons)
         {
-            GameObject go = Make(weapon.name + "Button", panel);
-            Box(go, 60f, 60f, 1f);
-            Label("Caption", go.transform);
-            Label("Price", go.transform);
-            Add<UISprite>(Make("View", go.transform));
-            GuiWeaponButton button = Add<GuiWeaponButton>(go);
+            GuiWeaponButton button = Add<GuiWeaponButton>(BuyButton(weapon.name, panel));
             button.weapon = weapon;
             button.name = weapon.name;
             button.m_isFree = weapon.price == 0;
@@ -187,14 +182,20 @@ public static partial class Scene
         }
     }
 
-    static void ClothesButton(string name, GameObject item, GuiClothesButton.ItemType type, int price, string panel)
+    /// <summary>A store button with the Caption, Price and View children that GuiBayButton reads.</summary>
+    static GameObject BuyButton(string name, Transform parent)
     {
-        GameObject go = Make(name + "Button", Find(panel).transform);
+        GameObject go = Make(name + "Button", parent);
         Box(go, 60f, 60f, 1f);
         Label("Caption", go.transform);
         Label("Price", go.transform);
         Add<UISprite>(Make("View", go.transform));
-        GuiClothesButton button = Add<GuiClothesButton>(go);
+        return go;
+    }
+
+    static void ClothesButton(string name, GameObject item, GuiClothesButton.ItemType type, int price, string panel)
+    {
+        GuiClothesButton button = Add<GuiClothesButton>(BuyButton(name, Find(panel).transform));
         button.itemPrefab = item;
         button.itemType = type;
         button.realPrice = price;

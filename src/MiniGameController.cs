@@ -14,11 +14,6 @@ public class MiniGameController : MonoBehaviour
 
     private List<WeaponFall> m_weapons = new List<WeaponFall>();
 
-    public int countWeapons
-    {
-        get { return m_weapons.Count; }
-    }
-
     public void OnToMiniGame()
     {
         InvokeRepeating("DropWeapon", 0.0f, interval);

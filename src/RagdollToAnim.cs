@@ -15,11 +15,6 @@ public class RagdollToAnim : MonoBehaviour
     private List<Quaternion> m_poseLocalRotations = new List<Quaternion>();
     private bool m_isPlaying;
 
-    public bool isPlaying
-    {
-        get { return m_isPlaying; }
-    }
-
     private void Start()
     {
         m_character = GetComponent<Character>();

@@ -12,12 +12,6 @@ public class SliderController : MonoBehaviour
     private ISlideListener m_listener;
     private Dictionary<int, SliderTouch> m_touches = new Dictionary<int, SliderTouch>();
 
-    public ISlideListener listener
-    {
-        get { return m_listener; }
-        set { m_listener = value; }
-    }
-
     private void Awake()
     {
         CharacterChangeController.OnChangedCharacterEvent += OnChangedCharacter;

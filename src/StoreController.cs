@@ -18,23 +18,16 @@ public class StoreController : Singleton<StoreController>
     public Vector3 priceRelPosition;
 
     private bool m_isEnabledStore = true;
-    private string m_selectedItem = string.Empty;
 
     public bool isShowed
     {
         get { return m_storeWindow.activeSelf; }
     }
 
-    public string selectedItem
-    {
-        get { return m_selectedItem; }
-    }
-
     public void ShowStore(string tabName, string itemName)
     {
         m_storeWindow.SetActive(true);
         weaponTabController.SelectTab(tabName);
-        m_selectedItem = itemName;
         // Buttons that woke up with the window take the current lock state.
         SetEnabledStore(m_isEnabledStore);
 
