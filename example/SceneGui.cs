@@ -76,8 +76,7 @@ public static partial class Scene
         GuiMiniGameButton miniGameButton = Add<GuiMiniGameButton>(ragdollButton.gameObject);
         miniGameButton.miniGameName = "ragdoll";
         miniGameButton.isClosed = false;
-        Button("CloseMiniGamePanel", miniGames.m_panel.transform, panelController, "Hide");
-        miniGames.m_buttons = new[] { ragdollButton };
+        miniGames.m_buttons = new[] { Button("CloseMiniGamePanel", miniGames.m_panel.transform, panelController, "Hide") };
         miniGames.m_panel.SetActive(false);
         UIButtonMessage miniGamesButton = Button("MiniGamesButton", modeButtons, panelController, "Show");
 

@@ -48,7 +48,7 @@ public static partial class Scene
         pushHeart.m_holderEnableColliders = Find("MoneyBarHolder").transform;
         briefing.m_brief5Label = Label("Brief5Label", pushHeart.transform);
 
-        BriefingTaskPushOnShop pushShop = Step<BriefingTaskPushOnShop>("TaskOpenShop", tasks, hud);
+        BriefingTaskPushOnShop pushShop = Step<BriefingTaskPushOnShop>("TaskOpenShop", tasks, Find("StoreWindow").transform);
         pushShop.m_tabName = "HatsButton";
         Label("Brief6Label", pushShop.transform, "OPEN THE SHOP.");
 

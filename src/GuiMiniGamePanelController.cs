@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows and hides the mini-game panel. During the tutorial its buttons keep their colliders but do
-/// not start a game.
+/// Shows and hides the mini-game panel. During the tutorial its locked buttons (m_buttons) keep their
+/// colliders but send no message.
 /// </summary>
 public class GuiMiniGamePanelController : MonoBehaviour
 {

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Popup window. While it is open InputController.isFocus is set, so the scene ignores input.
+/// Popup window. While it is open InputController.isFocus is set, so the scene ignores input; closing
+/// it over the open store keeps the scene locked.
 /// </summary>
 public class GuiPopupWindow : MonoBehaviour
 {
@@ -41,7 +42,7 @@ public class GuiPopupWindow : MonoBehaviour
     public void CloseWindow()
     {
         m_window.SetActive(false);
-        InputController.Instance.isFocus = false;
+        InputController.Instance.isFocus = StoreController.Instance.isShowed;
     }
 
     protected void Open()

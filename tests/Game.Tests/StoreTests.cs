@@ -196,6 +196,8 @@ public class StoreTests
         Assert.True(Store.isShowed);
         Assert.Equal(0, HeartButton.Instance.HeartCount);
         Assert.Equal(105, Money.money);
+        Assert.True(Scene.Click("CloseMoneyPopup"));
+        Assert.True(InputController.Instance.isFocus);
         Store.HideStore(false);
 
         HeartButton.Instance.AddHearts(1);

@@ -30,14 +30,18 @@ public class TutorialTests
         Host.RunSeconds(0.5f);
         Assert.True(Scene.Click("ShopButton"));
         Assert.Equal("HatsButton", StoreController.Instance.weaponTabController.currentTab);
+        Assert.False(Scene.Click("SkinsButton"));
+        Assert.False(Scene.Find("HeartPack1").collider.enabled || Scene.Find("InAppButton").collider.enabled);
         Assert.True(Scene.Click("CloseStoreButton"));
         Assert.False(StoreController.Instance.isShowed);
+        Scene.Click("CloseMiniGamePanel");
+        Assert.True(Scene.Find("MiniGamePanel").activeSelf);
         Assert.True(Scene.Click("RagdollButton"));
         Host.RunFrames(2);
 
         Assert.Null(Scene.Find("Tasks"));
         Assert.True(BriefingController.Instance.wasBriefing);
-        Assert.Equal(GameController.GameType.GT_KICKING, GameController.Instance.Type);
+        Assert.Equal(GameController.GameType.GT_RAGDOLL, GameController.Instance.Type);
         Assert.True(InputController.Instance.m_inputRecognizers.activeSelf);
         Assert.True(Scene.Find("RopeButton").collider.enabled);
         Assert.False(Scene.Find("BannerHide").activeSelf);
