@@ -72,6 +72,9 @@ public static partial class Scene
         GuiMiniGamePanelController miniGames = Add<GuiMiniGamePanelController>(panelController);
         miniGames.m_panel = Make("MiniGamePanel", s_uiRoot);
         UIButtonMessage ragdollButton = Button("RagdollButton", miniGames.m_panel.transform, game, "EnableFallWeapon");
+        UIButtonMessage hidePanel = Add<UIButtonMessage>(ragdollButton.gameObject);
+        hidePanel.target = panelController;
+        hidePanel.functionName = "Hide";
         Add<UIImageButton>(ragdollButton.gameObject);
         GuiMiniGameButton miniGameButton = Add<GuiMiniGameButton>(ragdollButton.gameObject);
         miniGameButton.miniGameName = "ragdoll";

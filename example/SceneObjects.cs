@@ -53,7 +53,7 @@ public static partial class Scene
         DecalSystem decals = Controller<DecalSystem>("DecalSystem");
         decals.isEnabled = true;
         decals.characterMask = 1 << LayerChar;
-        decals.maxDecals = 20;
+        decals.maxDecals = 35;
         GameObject decalsPrefab = Asset(Make("Decals"));
         DS_SkinnedDecals skinned = Add<DS_SkinnedDecals>(decalsPrefab);
         skinned.uvRectangles = new Edelweiss.DecalSystem.UVRectangle[] { new Edelweiss.DecalSystem.UVRectangle(), new Edelweiss.DecalSystem.UVRectangle() };

@@ -23,13 +23,15 @@ public static partial class Scene
         return bone;
     }
 
-    static void Decal(GameObject bone, GameObject model, DecalSystem.SideDecal side, float offsetX)
+    /// <summary>A decal target on the given side of the bone, moved a little toward that side.</summary>
+    static void Decal(GameObject bone, GameObject model, DecalSystem.SideDecal side)
     {
         DecalTarget target = Add<DecalTarget>(Make(bone.name + "Decal" + side, bone.transform, 0f, 0f, 0f, LayerIgnoreRaycast));
         target.target = bone.transform;
         target.model = model;
         target.sideDecal = side;
-        target.offsetTarget = new Vector3(offsetX, 0f, 0f);
+        float offsetX = side == DecalSystem.SideDecal.SD_LEFT ? -0.06f : side == DecalSystem.SideDecal.SD_RIGHT ? 0.06f : 0f;
+        target.offsetTarget = new Vector3(offsetX, side == DecalSystem.SideDecal.SD_TOP ? 0.06f : 0f, 0f);
     }
 
     static void BuildHero()
@@ -81,13 +83,9 @@ public static partial class Scene
         character.targetHead = Make("TargetHead", head.transform, 0f, 0f, 0f, 0).transform;
         character.targetWeapon = Make("TargetWeapon", spine.transform, 0f, 0f, 0f, 0).transform;
         character.targetShowWeapon = Make("TargetShowWeapon", spine.transform, 0f, 0f, 0f, 0).transform;
-        foreach (GameObject bone in new[] { head, spine })
-        {
-            Decal(bone, model, DecalSystem.SideDecal.SD_FRONT, 0f);
-            Decal(bone, model, DecalSystem.SideDecal.SD_LEFT, -0.06f);
-            Decal(bone, model, DecalSystem.SideDecal.SD_RIGHT, 0.06f);
-        }
-        Decal(pelvis, model, DecalSystem.SideDecal.SD_FRONT, 0f);
+        foreach (CharacterBone bone in hero.GetComponentsInChildren<CharacterBone>())
+            foreach (DecalSystem.SideDecal side in System.Enum.GetValues(typeof(DecalSystem.SideDecal)))
+                Decal(bone.gameObject, model, side);
         Add<Shadow>(Make("Shadow", hero.transform, 0f, 0.01f, 0f, 0));
 
         GameObject jointObject = Asset(Make("JointObject"));

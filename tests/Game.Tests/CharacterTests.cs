@@ -240,6 +240,10 @@ public class CharacterTests
         Assert.NotEmpty(ShownDecals());
         hero.ReestablishAllStrength();
         Assert.Empty(ShownDecals());
+        Host.RunSeconds(1f);
+        CharacterBone leg = Utils.GetChildByName(hero.gameObject, "LegLeft").GetComponent<CharacterBone>();
+        hero.Damage(leg, 1f, leg.transform.position + Vector3.up, Vector3.down);
+        Assert.NotEmpty(ShownDecals());
         TestGame.NoErrors();
     }
 

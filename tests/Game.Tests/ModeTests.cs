@@ -13,6 +13,7 @@ public class ModeTests
         Scene.Click("MiniGamesButton");
         Host.RunFrames(1);
         Assert.True(Scene.Click("RagdollButton"));
+        Assert.False(Active("MiniGamePanel"));
         Assert.False(InputController.Instance.enabled);
         Assert.True(Active("BackScreen") && Active("BannerRagdollGame"));
         Assert.True(shop.enabled);

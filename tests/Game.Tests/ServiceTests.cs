@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Prime31;
 using UnityEngine;
 using Velvovex;
@@ -96,16 +97,11 @@ public class ServiceTests
     public void HotlinkOpensTheAnsweredUrlAndScreenshotShowsItsPopup()
     {
         TestGame.Start();
+        Task answer = Task.Run(() => Reply(Accept()));
         Assert.True(Scene.Click("HotlinkButton"));
-        Host.RunFrames(1);
-        TcpClient client = Accept();
         Assert.True(Scene.Click("HotlinkButton"));
-        Reply(client);
-        for (int i = 0; i < 300 && !Opened("http://app.example/"); i++)
-        {
-            Host.RunFrames(1);
-            Thread.Sleep(20);
-        }
+        Host.RunSeconds(0.5f);
+        answer.Wait();
         Assert.True(Opened("http://app.example/"));
         Assert.False(Promo.Pending());
 
@@ -123,12 +119,13 @@ public class ServiceTests
     public void HotlinkGivesUpAfterSixSecondsWithoutAnswer()
     {
         TestGame.Start();
+        Task<TcpClient> silent = Task.Run(() => Accept());
         Scene.Click("HotlinkButton");
-        TcpClient first = Accept();
         Host.RunSeconds(6.6f);
+        Task answer = Task.Run(() => Reply(Accept()));
         Scene.Click("HotlinkButton");
-        Reply(Accept());
-        Reply(first);
+        answer.Wait();
+        silent.Result.Dispose();
         Assert.DoesNotContain(TestGame.Log, l => l.StartsWith("OpenURL"));
     }
 

@@ -181,6 +181,7 @@ public class WeaponTests
         miniGame.OnToMiniGame();
         Host.RunFrames(1);
         WeaponFall over = Live<WeaponFall>("FallingAxe");
+        over.transform.position = new Vector3(0f, 5f, 0f);
         WeaponFall aside = (WeaponFall)Object.Instantiate(miniGame.weaponPrefabs[0], new Vector3(2f, 2f, 0f), Quaternion.identity);
         CharacterBone hit = null;
         WeaponFall ground = null;
