@@ -13,18 +13,6 @@ public class GuiPopupWindow : MonoBehaviour
     public GameObject m_window;
     public UILabel m_messageLabel;
 
-    private WindowType m_windowType;
-
-    public WindowType windowType
-    {
-        get { return m_windowType; }
-    }
-
-    public bool isShowed
-    {
-        get { return m_window.activeSelf; }
-    }
-
     public void ShowWindow(WindowType type)
     {
         ShowWindow(type, string.Empty);
@@ -32,7 +20,6 @@ public class GuiPopupWindow : MonoBehaviour
 
     public void ShowWindow(WindowType type, string message)
     {
-        m_windowType = type;
         if (m_messageLabel != null && message != string.Empty)
             m_messageLabel.text = message;
         Open();

@@ -19,11 +19,6 @@ public class StoreController : Singleton<StoreController>
 
     private bool m_isEnabledStore = true;
 
-    public bool isShowed
-    {
-        get { return m_storeWindow.activeSelf; }
-    }
-
     public void ShowStore(string tabName, string itemName)
     {
         m_storeWindow.SetActive(true);

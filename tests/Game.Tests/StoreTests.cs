@@ -35,7 +35,7 @@ public class StoreTests
         Money.ShowShopButton(true);
         Host.RunSeconds(0.15f);
         Assert.True(Scene.Click("ShopButton"));
-        Assert.True(Store.isShowed);
+        Assert.True(Store.m_storeWindow.activeSelf);
 
         Restart();
         Assert.Equal(70, Money.money);
@@ -68,7 +68,7 @@ public class StoreTests
 
         Assert.True(Scene.Click("CloseStoreButton"));
         Host.RunSeconds(0.15f);
-        Assert.False(Store.isShowed);
+        Assert.False(Store.m_storeWindow.activeSelf);
         Assert.False(InputController.Instance.isFocus);
         Assert.False(Active("BannerStore"));
         Assert.True(Active("ShopButton"));
@@ -97,8 +97,7 @@ public class StoreTests
         Assert.Equal("zombie", Text("ZombieButton", "Caption"));
 
         Scene.Click("RobotButton");
-        Assert.True(InputController.Instance.guiPopupWindow.isShowed);
-        Assert.Equal(GuiPopupWindow.WindowType.PWT_MONEY, InputController.Instance.guiPopupWindow.windowType);
+        Assert.True(InputController.Instance.guiPopupWindow.m_window.activeSelf);
         Assert.Equal("buy robot", Text("RobotButton", "Caption"));
         Assert.Equal("200$", Text("RobotButton", "Price"));
         Assert.Equal(0, PlayerPrefs.GetInt("Robot"));
@@ -124,13 +123,13 @@ public class StoreTests
 
         TestGame.Hero.Damage(5f);
         Scene.Click("HeartButton");
-        Assert.True(Store.isShowed && Active("HeartsPanel"));
+        Assert.True(Store.m_storeWindow.activeSelf && Active("HeartsPanel"));
         Assert.Equal(5f, TestGame.Hero.currStrength);
 
         Assert.True(Scene.Click("HeartPack5"));
         Assert.Equal(5, HeartButton.Instance.HeartCount);
         Assert.Equal(0, Money.money);
-        Assert.False(Store.isShowed);
+        Assert.False(Store.m_storeWindow.activeSelf);
 
         Restart();
         Assert.Equal(5, HeartButton.Instance.HeartCount);
@@ -177,13 +176,13 @@ public class StoreTests
 
         Money.clickEnabled = false;
         Scene.Click("ShopButton");
-        Assert.False(Store.isShowed);
+        Assert.False(Store.m_storeWindow.activeSelf);
 
         Scene.Click("GunButton");
-        Assert.True(InputController.Instance.guiPopupWindow.isShowed);
+        Assert.True(InputController.Instance.guiPopupWindow.m_window.activeSelf);
         Assert.Null(WeaponController.Instance.GetCurrentWeapon());
         Assert.True(Scene.Click("CloseMoneyPopup"));
-        Assert.False(InputController.Instance.isFocus || InputController.Instance.guiPopupWindow.isShowed);
+        Assert.False(InputController.Instance.isFocus || InputController.Instance.guiPopupWindow.m_window.activeSelf);
 
         Assert.Equal("ball", Text("BallButton", "Caption"));
         Assert.True(Scene.Click("BallButton"));
@@ -192,8 +191,8 @@ public class StoreTests
 
         Store.ShowStore("HeartsButton", "");
         Scene.Click("HeartPack5");
-        Assert.True(InputController.Instance.guiPopupWindow.isShowed);
-        Assert.True(Store.isShowed);
+        Assert.True(InputController.Instance.guiPopupWindow.m_window.activeSelf);
+        Assert.True(Store.m_storeWindow.activeSelf);
         Assert.Equal(0, HeartButton.Instance.HeartCount);
         Assert.Equal(105, Money.money);
         Store.HideStore(false);

@@ -31,7 +31,7 @@ public class TutorialTests
         Assert.True(Scene.Click("ShopButton"));
         Assert.Equal("HatsButton", StoreController.Instance.weaponTabController.currentTab);
         Assert.True(Scene.Click("CloseStoreButton"));
-        Assert.False(StoreController.Instance.isShowed);
+        Assert.False(StoreController.Instance.m_storeWindow.activeSelf);
         Assert.True(Scene.Click("RagdollButton"));
         Host.RunFrames(2);
 
