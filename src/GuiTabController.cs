@@ -8,13 +8,6 @@ public class GuiTabController : MonoBehaviour
     public GameObject[] m_tabButtons;
     public GameObject[] m_tabPanels;
 
-    private string m_currentTab = string.Empty;
-
-    public string currentTab
-    {
-        get { return m_currentTab; }
-    }
-
     /// <summary>
     /// An empty or unknown name keeps the current tab.
     /// </summary>
@@ -24,7 +17,6 @@ public class GuiTabController : MonoBehaviour
         if (index < 0)
             return;
 
-        m_currentTab = name;
         for (int i = 0; i < m_tabPanels.Length; ++i)
             m_tabPanels[i].SetActive(i == index);
     }

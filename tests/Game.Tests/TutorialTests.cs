@@ -29,7 +29,7 @@ public class TutorialTests
         Assert.Equal(1, HeartButton.Instance.HeartCount);
         Host.RunSeconds(0.5f);
         Assert.True(Scene.Click("ShopButton"));
-        Assert.Equal("HatsButton", StoreController.Instance.weaponTabController.currentTab);
+        Assert.True(Scene.Find("HatsPanel").activeSelf);
         Assert.True(Scene.Click("CloseStoreButton"));
         Assert.False(StoreController.Instance.m_storeWindow.activeSelf);
         Assert.True(Scene.Click("RagdollButton"));
