@@ -5,8 +5,4 @@ using UnityEngine;
 /// </summary>
 public class GuiPopupBuyMoneyWindow : GuiPopupWindow
 {
-    public void ShowWindow()
-    {
-        Open();
-    }
 }
