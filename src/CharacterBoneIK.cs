@@ -2,13 +2,10 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Bone that follows an IK target while enabled. ClearActiveBones switches every active one off, so
-/// physics alone drives the ragdoll.
+/// IK bone. ClearActiveBones switches every active one off, so physics alone drives the ragdoll.
 /// </summary>
 public class CharacterBoneIK : MonoBehaviour
 {
-    public Transform target;
-
     private static List<CharacterBoneIK> m_activeBones = new List<CharacterBoneIK>();
 
     public static void ClearActiveBones()
@@ -26,11 +23,5 @@ public class CharacterBoneIK : MonoBehaviour
     private void OnDisable()
     {
         m_activeBones.Remove(this);
-    }
-
-    private void LateUpdate()
-    {
-        if (target != null)
-            transform.position = target.position;
     }
 }
