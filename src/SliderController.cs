@@ -49,13 +49,11 @@ public class SliderController : MonoBehaviour
                 sliderTouch = new SliderTouch();
                 sliderTouch.fingerId = touch.fingerId;
                 sliderTouch.startPosition = pos;
-                sliderTouch.position = pos;
                 m_touches[touch.fingerId] = sliderTouch;
                 m_listener.OnSlideBegin(pos);
             }
             else if (touch.phase == TouchPhase.Moved)
             {
-                sliderTouch.position = pos;
                 if (Vector3.Distance(sliderTouch.startPosition, pos) > moveTolerance)
                     sliderTouch.isMoved = true;
                 m_listener.OnSlide(sliderTouch.startPosition, pos, sliderTouch);

@@ -1,12 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// One finger followed by SliderController, from where it went down to where it is now.
+/// One finger followed by SliderController: where it went down and whether it has moved.
 /// </summary>
 public class SliderTouch
 {
     public int fingerId;
     public Vector3 startPosition;
-    public Vector3 position;
     public bool isMoved;
 }
