@@ -141,14 +141,6 @@ namespace UnityEngine
         /// <summary>Presses the key for the next frame (GetKeyDown and GetKey).</summary>
         public static void PressKey(KeyCode key) { Input.s_down.Add(key); }
 
-        public static void HoldKey(KeyCode key, bool held)
-        {
-            if (held)
-                Input.s_held.Add(key);
-            else
-                Input.s_held.Remove(key);
-        }
-
         public static void Pause(bool paused) { Engine.Broadcast("OnApplicationPause", paused, true); }
 
         /// <summary>Sends OnApplicationQuit, destroys the scene and writes PlayerPrefs.</summary>

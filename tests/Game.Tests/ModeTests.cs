@@ -76,8 +76,11 @@ public class ModeTests
         Assert.Equal(-0.04f, rig.transform.position.z, 3);
         Assert.True(screen.bodyTop.transform.position.y < top);
         Assert.Equal(2.96f * 1.8f, screen.bodyLeft.transform.localEulerAngles.y, 2);
-        Host.HoldKey(KeyCode.E, true);
-        Host.RunFrames(10);
+        for (int i = 0; i < 10; i++)
+        {
+            Host.PressKey(KeyCode.E);
+            Host.RunFrames(1);
+        }
         Assert.Equal(1f, rig.transform.eulerAngles.x, 2);
         TestGame.NoErrors();
     }
