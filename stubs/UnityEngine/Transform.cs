@@ -98,21 +98,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulerAngles) { m_localRotation = m_localRotation * Quaternion.Euler(eulerAngles); }
 
-        public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
-
         public Vector3 TransformPoint(Vector3 point) { return localToWorldMatrix.MultiplyPoint3x4(point); }
-
-        public Vector3 InverseTransformPoint(Vector3 point) { return worldToLocalMatrix.MultiplyPoint3x4(point); }
-
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.m_parent)
-                if (t == parent)
-                    return true;
-            return false;
-        }
 
         internal override void CopyFrom(Component source, System.Func<object, object> remap)
         {
