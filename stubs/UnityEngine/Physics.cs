@@ -90,7 +90,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1f;
         public float drag;
         public float angularDrag = 0.05f;
@@ -119,7 +118,6 @@ namespace UnityEngine
     {
         public Rigidbody connectedBody;
         public float breakForce = float.PositiveInfinity;
-        public float breakTorque = float.PositiveInfinity;
         public Vector3 anchor;
     }
 
@@ -186,8 +184,6 @@ namespace UnityEngine
                 s_ignoredLayers.Remove((layer2, layer1));
             }
         }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_ignoredLayers.Contains((layer1, layer2)); }
 
         static List<T> Live<T>() where T : Component
         {
