@@ -34,7 +34,6 @@ namespace UnityEngine
         public bool enabled;
 
         public float length { get { return clip.length; } }
-        public float normalizedTime { get { return clip.length > 0f ? time / clip.length : 0f; } }
     }
 
     public sealed class Animation : Behaviour, IEnumerable
@@ -296,10 +295,7 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
         private Color[] m_colors = new Color[0];
-
-        public int vertexCount { get { return vertices.Length; } }
 
         public Color[] colors
         {
