@@ -41,10 +41,7 @@ public class DS_SkinnedDecals : MonoBehaviour
 
 namespace Edelweiss.DecalSystem
 {
-	public class UVRectangle
-	{
-		public Vector2 lowerLeftUV = Vector2.zero, upperRightUV = Vector2.one;
-	}
+	public class UVRectangle { }
 
 	public class SkinnedDecalsMeshRenderer : MonoBehaviour
 	{
