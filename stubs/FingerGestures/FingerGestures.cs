@@ -14,7 +14,6 @@ public class Gesture
 {
 	public Vector2 Position, StartPosition;
 	public List<Finger> Fingers = new List<Finger>();
-	public GestureRecognizer Recognizer;
 }
 
 public class TapGesture : Gesture { }
@@ -22,7 +21,6 @@ public class TapGesture : Gesture { }
 public class DragGesture : Gesture
 {
 	public ContinuousGesturePhase Phase;
-	public Vector2 DeltaMove;
 }
 
 public abstract class GestureRecognizer : MonoBehaviour
@@ -70,7 +68,6 @@ public abstract class GestureRecognizer : MonoBehaviour
 
 	protected void Send(string message, Gesture gesture, Track track)
 	{
-		gesture.Recognizer = this;
 		gesture.Position = track.finger.Position;
 		gesture.StartPosition = track.finger.StartPosition;
 		if (gesture.Fingers.Count == 0)
@@ -103,18 +100,12 @@ public class DragRecognizer : GestureRecognizer
 		{
 			if (ended || track.maxDistance <= MoveTolerance)
 				return;
-			g = track.drag = new DragGesture { Phase = ContinuousGesturePhase.Started, DeltaMove = track.finger.Position - track.finger.StartPosition };
+			g = track.drag = new DragGesture { Phase = ContinuousGesturePhase.Started };
 		}
 		else if (ended)
-		{
 			g.Phase = ContinuousGesturePhase.Ended;
-			g.DeltaMove = Vector2.zero;
-		}
 		else if (track.finger.Position != track.last)
-		{
 			g.Phase = ContinuousGesturePhase.Updated;
-			g.DeltaMove = track.finger.Position - track.last;
-		}
 		else
 			return;
 		Send("OnDrag", g, track);
