@@ -32,27 +32,18 @@ public class UIButtonMessage : MonoBehaviour
 {
 	public GameObject target;
 	public string functionName;
-	public bool includeChildren;
 
 	void OnClick()
 	{
 		if (!enabled || string.IsNullOrEmpty(functionName))
 			return;
-		Send(target != null ? target : gameObject);
-	}
-
-	void Send(GameObject go)
-	{
+		GameObject go = target != null ? target : gameObject;
 		go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		if (includeChildren)
-			for (int i = 0; i < go.transform.childCount; i++)
-				Send(go.transform.GetChild(i).gameObject);
 	}
 }
 
 public class UIImageButton : MonoBehaviour
 {
-	public UISprite target;
 	public string normalSprite;
 	public string hoverSprite;
 	public string pressedSprite;
