@@ -35,11 +35,10 @@ namespace Prime31
 	public static class FacebookCombo
 	{
 		public static bool SessionValid;
-		public static int InitCalls;
 		public static string LastDialogMethod;
 		public static Dictionary<string, string> LastDialogParameters;
 
-		public static void init() { InitCalls++; Debug.Log("[Facebook] init"); }
+		public static void init() { Debug.Log("[Facebook] init"); }
 
 		public static bool isSessionValid() { return SessionValid; }
 
