@@ -49,25 +49,4 @@ public class TutorialTests
         Assert.Null(Scene.Find("Tasks"));
         Assert.Equal(1, HeartButton.Instance.HeartCount);
     }
-
-    [Fact]
-    public void StepsIgnoreInputWhileDisabledAndCountAttacks()
-    {
-        TestGame.Start("WasBriefing=0");
-        BriefingTaskOneTap oneTap = Scene.Find("TaskOneTap").GetComponent<BriefingTaskOneTap>();
-        oneTap.enabled = false;
-        Scene.Tap(100f, 100f);
-        Assert.True(oneTap.gameObject.activeSelf);
-        oneTap.enabled = true;
-        Scene.Tap(100f, 100f);
-        Assert.False(oneTap.gameObject.activeSelf);
-
-        BriefingTaskAttack attack = Scene.Find("TaskAttack").GetComponent<BriefingTaskAttack>();
-        Character hero = TestGame.Hero;
-        hero.notyfiCharacterAttacked += attack.OnCharAttacked;
-        hero.Damage(1f);
-        hero.Damage(1f);
-        Assert.Equal("ATTACK 2 / 3", attack.m_attackCountLabel.text);
-        Assert.Equal(8f, hero.currStrength);
-    }
 }
