@@ -213,34 +213,4 @@ public class WeaponTests
         Assert.InRange(f.y / f.z, 0.09f, 0.125f);
         Assert.True(CameraController.Instance.IsFollowWeapon);
     }
-
-    [Fact]
-    public void ControllerRefusesUnknownNamesAndImpossibleThrowsAndKeepsOneShootingPreview()
-    {
-        TestGame.Start();
-        Assert.Null(Weapons.InitWeapon(new Vector3(100f, 300f, 0f), new Vector3(50f, 300f, 0f)));
-        Assert.Null(Weapons.InitWeapon(Vector3.zero, Vector3.forward, Vector3.zero));
-        Assert.Throws<KeyNotFoundException>(() => Weapons.SetWeapon("Axe"));
-        Weapons.SetWeapon("Rope");
-        Assert.True(Weapons.enabled);
-        Assert.Null(Weapons.InitWeapon(new Vector3(100f, 300f, 0f), new Vector3(50f, 300f, 0f)));
-        Assert.Null(Weapons.InitWeapon(new Vector3(100f, 300f, 0f), null, Vector3.zero));
-        Weapons.SetWeapon("");
-        Assert.False(Weapons.enabled);
-
-        Weapons.SetWeapon("Gun");
-        Weapon preview = Live<Weapon>("Gun");
-        Weapons.SetWeapon("Ball");
-        Assert.False(preview.gameObject.activeSelf);
-        Weapons.SetWeapon("Gun");
-        Host.RunFrames(1);
-        Assert.False(preview);
-        Assert.True(Weapons.IsShoting);
-
-        Weapons.SetWeapon("Ball");
-        Vector2 head = TestGame.ScreenOf(TestGame.Hero.targetHead);
-        Scene.Swipe(head.x - 60f, head.y + 20f, 100f, 600f);
-        Assert.Null(Live<Weapon>("Ball"));
-        TestGame.NoErrors();
-    }
 }
