@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Dresses each new character in the hat and skin saved in PlayerPrefs, and saves the current ones
-/// on quit.
+/// when the game is paused and on quit.
 /// </summary>
 public class ClothesController : Singleton<ClothesController> {
 
