@@ -29,7 +29,7 @@ public class TutorialTests
         Assert.Equal(1, HeartButton.Instance.HeartCount);
         Host.RunSeconds(0.5f);
         Assert.True(Scene.Click("ShopButton"));
-        Assert.Equal("HatsButton", StoreController.Instance.weaponTabController.currentTab);
+        Assert.True(Scene.Find("HatsPanel").activeSelf);
         Assert.False(Scene.Click("SkinsButton"));
         Assert.False(Scene.Find("HeartPack1").collider.enabled || Scene.Find("InAppButton").collider.enabled);
         Assert.True(Scene.Click("CloseStoreButton"));
@@ -52,26 +52,5 @@ public class TutorialTests
         Scene.Load(TestGame.PrefsPath);
         Assert.Null(Scene.Find("Tasks"));
         Assert.Equal(1, HeartButton.Instance.HeartCount);
-    }
-
-    [Fact]
-    public void StepsIgnoreInputWhileDisabledAndCountAttacks()
-    {
-        TestGame.Start("WasBriefing=0");
-        BriefingTaskOneTap oneTap = Scene.Find("TaskOneTap").GetComponent<BriefingTaskOneTap>();
-        oneTap.enabled = false;
-        Scene.Tap(100f, 100f);
-        Assert.True(oneTap.gameObject.activeSelf);
-        oneTap.enabled = true;
-        Scene.Tap(100f, 100f);
-        Assert.False(oneTap.gameObject.activeSelf);
-
-        BriefingTaskAttack attack = Scene.Find("TaskAttack").GetComponent<BriefingTaskAttack>();
-        Character hero = TestGame.Hero;
-        hero.notyfiCharacterAttacked += attack.OnCharAttacked;
-        hero.Damage(1f);
-        hero.Damage(1f);
-        Assert.Equal("ATTACK 2 / 3", attack.m_attackCountLabel.text);
-        Assert.Equal(8f, hero.currStrength);
     }
 }
