@@ -459,7 +459,7 @@ namespace UnityEngine
 
         internal static void StopCoroutines(MonoBehaviour owner, string name)
         {
-            foreach (Coroutine co in s_coroutines.FindAll(c => c.m_owner == owner && (name == null || c.m_name == name)))
+            foreach (Coroutine co in s_coroutines.FindAll(c => c.m_owner == owner && c.m_name == name))
             {
                 co.m_done = true;
                 s_coroutines.Remove(co);
