@@ -123,9 +123,6 @@ public static partial class Scene
         Host.RunFrames(1);
     }
 
-    /// <summary>Screen position of a world point seen by the main camera.</summary>
-    public static Vector2 ScreenOf(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
-
     public static string Status()
     {
         StringBuilder sb = new StringBuilder();

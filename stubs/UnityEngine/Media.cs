@@ -248,12 +248,6 @@ namespace UnityEngine
         public Material[] sharedMaterials = new Material[0];
         private bool m_instanced;
 
-        public Material sharedMaterial
-        {
-            get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
-            set { sharedMaterials = new[] { value }; }
-        }
-
         public Material[] materials
         {
             get

@@ -145,7 +145,7 @@ public class CharacterTests
         }
         Assert.Equal(Character.CharState.CS_RAGDOLL_DRAG, hero.charState);
         Rigidbody bone = hero.m_jointObjects[0].ConnectedBody;
-        Assert.True(Vector2.Distance(Scene.ScreenOf(bone.position), s + new Vector2(-240f, 180f)) < 40f);
+        Assert.True(Vector2.Distance(TestGame.ScreenOf(bone.transform), s + new Vector2(-240f, 180f)) < 40f);
         Assert.Equal(Scene.LayerIgnoreRaycast, bone.gameObject.layer);
 
         for (int i = 1; i <= 60; i++)

@@ -17,7 +17,7 @@ public class EffectTests
     static Renderer Rend(GameObject go, Material m)
     {
         Renderer r = go.AddComponent<MeshRenderer>();
-        r.sharedMaterial = m;
+        r.sharedMaterials = new[] { m };
         return r;
     }
 

@@ -39,5 +39,5 @@ public static class TestGame
 
     public static Character Hero { get { return CharacterChangeController.Instance.CurrentCharacter; } }
 
-    public static Vector2 ScreenOf(Transform t) { return Scene.ScreenOf(t.position); }
+    public static Vector2 ScreenOf(Transform t) { return Camera.main.WorldToScreenPoint(t.position); }
 }
