@@ -106,8 +106,8 @@ public class DecalSystem : Singleton<DecalSystem>
         bool isResult = false;
         if (this.isEnabled)
         {
-            // Drops the oldest decal first and its colours with it, because m_VertexColors holds
-            // the vertices of all decals in projector order.
+            // Drops the oldest decal first, its colours and its bound entry with it, because
+            // m_VertexColors holds the vertices of all decals in projector order.
             if (m_DecalProjectors.Count >= maxDecals)
             {
                 SkinnedDecalProjector oldProjector = m_DecalProjectors[0];
@@ -116,6 +116,10 @@ public class DecalSystem : Singleton<DecalSystem>
                 m_VertexColors.RemoveRange(0, oldProjector.DecalsMeshUpperVertexIndex + 1);
                 m_DecalProjectors.RemoveAt(0);
                 m_DecalsMesh.RemoveProjector(oldProjector);
+                foreach (List<DirectionDecals> listDecals in m_BoundDecalProjectors.Values)
+                {
+                    listDecals.RemoveAll(decal => decal.decalProjector == oldProjector);
+                }
             }
             // point is in viewport coordinates, from 0 to 1, not a world or screen position.
             Ray ray = Camera.main.ViewportPointToRay(point);

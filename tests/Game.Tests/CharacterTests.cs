@@ -244,6 +244,13 @@ public class CharacterTests
         CharacterBone leg = Utils.GetChildByName(hero.gameObject, "LegLeft").GetComponent<CharacterBone>();
         hero.Damage(leg, 1f, leg.transform.position + Vector3.up, Vector3.down);
         Assert.NotEmpty(ShownDecals());
+
+        hero.ReestablishAllStrength();
+        DecalSystem.Instance.maxDecals = 1;
+        Host.PressKey(KeyCode.Return);
+        Host.RunSeconds(1f);
+        hero.Damage(head, 1f, head.transform.position + new Vector3(0.3f, 0f, 0f), Vector3.left);
+        Assert.Empty(ShownDecals());
         TestGame.NoErrors();
     }
 
