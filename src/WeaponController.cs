@@ -146,9 +146,9 @@ public class WeaponController : Singleton<WeaponController>
         if (setActiveWeaponNameOnStart != string.Empty)
         {
         }
-        // This overwrites the name SetWeapon just stored, so choosing the saved weapon again is
-        // not skipped as unchanged.
-        m_currWeaponName = setActiveWeaponNameOnStart;
+        // This clears the name SetWeapon just stored, so choosing the saved weapon again is not
+        // skipped as unchanged.
+        m_currWeaponName = string.Empty;
 	}
     
 	private void Update()

@@ -31,6 +31,12 @@ public class WeaponTests
         Assert.Contains("WeaponName=Ball", File.ReadAllLines(TestGame.PrefsPath));
         Scene.Load(TestGame.PrefsPath);
         Assert.Equal("Ball", Weapons.GetCurrentWeaponName());
+
+        WeaponController withStartName = new GameObject("WeaponController").AddComponent<WeaponController>();
+        withStartName.setActiveWeaponNameOnStart = "Knife";
+        Host.RunFrames(1);
+        withStartName.SetWeapon("Knife");
+        Assert.Equal("Knife", withStartName.GetCurrentWeaponName());
         TestGame.NoErrors();
     }
 
