@@ -103,6 +103,11 @@ public class AdServerUIHotLinkButton : MonoBehaviour
 		collider.enabled = true;
 	}
 
+	void OnDestroy()
+	{
+		AdServerCustomManager.OnLoadedActualPropertiesFromServer -= onLoadData;
+	}
+
 	void OnEnable() 
 	{
 		// Availability is checked again on every enable, not only when server data arrives.

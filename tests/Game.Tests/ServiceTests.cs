@@ -68,6 +68,9 @@ public class ServiceTests
         Assert.False(Scene.Find("Hotlink1").collider.enabled || Active("Hotlink1Label"));
         Assert.True(Scene.Click("Hotlink0"));
         Assert.True(Opened("http://one.example/"));
+        UnityEngine.Object.Destroy(hotlink0);
+        Host.RunFrames(1);
+        AdServerCustomManager.AnnouncePropertiesLoaded();
 
         Scene.Click("ShopButton");
         Assert.True(Active("BannerStore"));
