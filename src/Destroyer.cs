@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Destroys the object either immediately or after fading it out by raising the material's _Cutoff.
+/// Destroys the object either immediately or after fading it out by raising the material's _Cutoff;
+/// a material without _Cutoff is not faded.
 /// </summary>
 public class Destroyer : MonoBehaviour 
 {
@@ -30,6 +31,10 @@ public class Destroyer : MonoBehaviour
                 isDestroy = true;
             }
             renderer.material.SetFloat("_Cutoff", this.m_cutoff);
+        }
+        else
+        {
+            isDestroy = true;
         }
         if (isDestroy)
         {

@@ -108,7 +108,7 @@ public class WeaponFall : WeaponBehavior
                 {
                     // Plays the hit effect only when isBuck is false, and the event below still
                     // fires either way.
-                    bone.character.ParticleHitPlay(bone, base.transform.position, Vector3.zero, particleOffsetOnDir);
+                    bone.character.ParticleHitPlay(bone, base.transform.position, direction, particleOffsetOnDir);
                 }
             }
             if (this.OnHitCharacter != null)
