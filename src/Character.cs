@@ -64,7 +64,7 @@ public class Character : MonoBehaviour, ISlideListener
     [HideInInspector]
     public int delayReestablishStregth;
 
-    List<ParticleSystem> m_particleBoolFountainList = new List<ParticleSystem>();
+    List<ParticleSystem> m_particleBloodFountainList = new List<ParticleSystem>();
     List<ParticleSystem> m_particleHitList = new List<ParticleSystem>();
 
     public delegateCharacterAttacked notyfiCharacterAttacked;
@@ -81,10 +81,10 @@ public class Character : MonoBehaviour, ISlideListener
     GameObject m_pickedObject;
     float m_strength;
 
-    Vector4 m_limitPosLeftJointOjbect;
-    Vector3 m_limitPosRightJointOjbect;
-    Vector3 m_limitPosTopJointOjbect;
-    Vector3 m_limitPosBottomJointOjbect;
+    Vector4 m_limitPosLeftJointObject;
+    Vector3 m_limitPosRightJointObject;
+    Vector3 m_limitPosTopJointObject;
+    Vector3 m_limitPosBottomJointObject;
 
     public SliderController sliderController;
     public GameObject miniGameTarget;
@@ -129,7 +129,7 @@ public class Character : MonoBehaviour, ISlideListener
 
     public CharAnimState charAnimStae { get { return m_charAnimState; } }
 
-    public bool isNotFullStrength { get { return (m_strength < strength) ? true : false; } }
+    public bool isNotFullStrength { get { return m_strength < strength; } }
 
     public CharacterAnimation CharacterAnimation
     {
@@ -158,9 +158,7 @@ public class Character : MonoBehaviour, ISlideListener
     {
         get
         {
-            if (m_strength <= 0)
-                return true;
-            return false;
+            return m_strength <= 0;
         }
     }
 
@@ -178,7 +176,7 @@ public class Character : MonoBehaviour, ISlideListener
 
     UnityEngine.HingeJoint pickJoint;
 
-    float m_lastStrenthWhenAddedDecal;
+    float m_lastStrengthWhenAddedDecal;
     float m_lastTimeWhenAddedDecal;
     bool m_startReestablishStrength;
     Rigidbody m_bodyHead;
@@ -204,8 +202,8 @@ public class Character : MonoBehaviour, ISlideListener
 
         animation[idleAnim.name].speed = idleSpeed;
 
-        GameObject o = (GameObject)Resources.Load("AdditionalPrefabs/Pivot");
-        GameObject pivot = Instantiate(o) as GameObject;
+        GameObject pivotPrefab = (GameObject)Resources.Load("AdditionalPrefabs/Pivot");
+        GameObject pivot = Instantiate(pivotPrefab) as GameObject;
         pivot.transform.parent = targetHead.transform;
         pivot.transform.localPosition = Vector3.zero;
         pivot.transform.position += new Vector3(0.0f, 0.3f, 0.0f);
@@ -214,7 +212,7 @@ public class Character : MonoBehaviour, ISlideListener
         BodiesDeactivate();
 
         m_strength = strength;
-        m_lastStrenthWhenAddedDecal = strength;
+        m_lastStrengthWhenAddedDecal = strength;
 
         m_isRestoreTimer = false;
 
@@ -273,16 +271,16 @@ public class Character : MonoBehaviour, ISlideListener
             // ParticleHitFountainPlay never grow it.
             for (int i = 0; i < 5; ++i)
             {
-                GameObject o_ = Instantiate(particleHit) as GameObject;
-                m_particleHitList.Add(o_.particleSystem);
+                GameObject effect = Instantiate(particleHit) as GameObject;
+                m_particleHitList.Add(effect.particleSystem);
             }
         }
         if (particleHitBloodFountain != null)
         {
             for (int i = 0; i < 5; ++i)
             {
-                GameObject o_ = Instantiate(particleHitBloodFountain) as GameObject;
-                m_particleBoolFountainList.Add(o_.particleSystem);
+                GameObject effect = Instantiate(particleHitBloodFountain) as GameObject;
+                m_particleBloodFountainList.Add(effect.particleSystem);
             }
         }
 
@@ -595,7 +593,7 @@ public class Character : MonoBehaviour, ISlideListener
         }
 
         m_strength = strength;
-        m_lastStrenthWhenAddedDecal = strength;
+        m_lastStrengthWhenAddedDecal = strength;
         // Setting this to true makes Update treat the ragdoll as already resting, so the sleep
         // timer does not restart from now.
         m_isSetTimeRagdollSleep = true;
@@ -668,13 +666,13 @@ public class Character : MonoBehaviour, ISlideListener
                 weapon.gameObject.transform.parent = null;
                 weapon.rigidbody.velocity = Vector3.zero;
 
-                Vector3 pos = Vector3.zero;
-                pos.x += UnityEngine.Random.Range(-25.0f, 25.0f);
+                Vector3 force = Vector3.zero;
+                force.x += UnityEngine.Random.Range(-25.0f, 25.0f);
                 // An upward acceleration of 100 to 150, plus a sideways pull of up to ±25, throws
                 // each weapon clear.
-                pos.y += UnityEngine.Random.Range(100.0f, 150.0f);
+                force.y += UnityEngine.Random.Range(100.0f, 150.0f);
                 
-                weapon.rigidbody.AddForce(pos, ForceMode.Acceleration);
+                weapon.rigidbody.AddForce(force, ForceMode.Acceleration);
             }
             catch
             { }
@@ -700,7 +698,7 @@ public class Character : MonoBehaviour, ISlideListener
     }
     public void Damage(float power)
     {
-        float str_t = m_strength;
+        float strengthBefore = m_strength;
 
         if (m_strength > 0)
         {
@@ -719,7 +717,7 @@ public class Character : MonoBehaviour, ISlideListener
         {
             // The death sound and the timer start only on the hit that takes strength from above
             // zero to zero or below, not on later hits.
-            if (str_t > 0)
+            if (strengthBefore > 0)
             {
                 m_characterAudio.PlayDie();
                 // The shown countdown is 15 seconds plus one for each hit already taken at zero
@@ -750,7 +748,7 @@ public class Character : MonoBehaviour, ISlideListener
 
     public void DamageWithoutEvents(float power, Vector3 point, CharacterBone bone = null)
     {
-        float str_t = m_strength;
+        float strengthBefore = m_strength;
 
         if (m_strength > 0)
         {
@@ -761,7 +759,7 @@ public class Character : MonoBehaviour, ISlideListener
 
         if (m_strength <= 0)
         {
-           if(str_t > 0)
+           if(strengthBefore > 0)
               m_characterAudio.PlayDie();
         }
 
@@ -779,7 +777,7 @@ public class Character : MonoBehaviour, ISlideListener
         if (Time.time - m_lastTimeWhenAddedDecal > 0.9f)
         {
             m_lastTimeWhenAddedDecal = Time.time;
-            m_lastStrenthWhenAddedDecal = m_strength;
+            m_lastStrengthWhenAddedDecal = m_strength;
 
             DecalSystem.SideDecal side;
             if (bone.GetSide(point, out side))
@@ -1096,10 +1094,10 @@ public class Character : MonoBehaviour, ISlideListener
             body.velocity = Vector3.zero;
     }
 
-    public void HitOnGround( float impat )
+    public void HitOnGround( float impact )
     {
         // Stuck weapons come loose only on a ground impact above 6.
-        if (impat > 6.0f)
+        if (impact > 6.0f)
         {
             foreach (WeaponStuckBehavior weapon in stuckWeapons)
             {
@@ -1117,7 +1115,7 @@ public class Character : MonoBehaviour, ISlideListener
 
 
                 // The pelvis speed squared is capped at 5, then up to 1 more is added at random,
-                // so the launch scale stays between 0 and 6 times impat.
+                // so the launch scale stays between 0 and 6 times impact.
                 float vel = pelvis.rigidbody.velocity.sqrMagnitude;
 
                 if (vel > 5.0f)
@@ -1125,13 +1123,13 @@ public class Character : MonoBehaviour, ISlideListener
 
                 vel += UnityEngine.Random.Range(0.0f, 1.0f);
 
-                Vector3 pos1 = pelvis.rigidbody.velocity.normalized;
-                pos1.x += UnityEngine.Random.Range(0.0f, 5.0f);
-                pos1.y += UnityEngine.Random.Range(0.0f, 5.0f);
+                Vector3 dir = pelvis.rigidbody.velocity.normalized;
+                dir.x += UnityEngine.Random.Range(0.0f, 5.0f);
+                dir.y += UnityEngine.Random.Range(0.0f, 5.0f);
 
-                Vector3 pos = pos1 * impat * vel;
+                Vector3 force = dir * impact * vel;
 
-                weapon.rigidbody.AddForce(pos, ForceMode.Acceleration);
+                weapon.rigidbody.AddForce(force, ForceMode.Acceleration);
                 }
                 catch
                 { }
@@ -1159,7 +1157,6 @@ public class Character : MonoBehaviour, ISlideListener
 
     public void ParticleHitPlay(CharacterBone bone, Vector3 point, Vector3 normal, float offsetOnDir)
     {
-        ParticleSystem particle = null;
         foreach (ParticleSystem p in m_particleHitList)
             if (!p.gameObject.activeSelf)
             {
@@ -1177,8 +1174,7 @@ public class Character : MonoBehaviour, ISlideListener
 
     public void ParticleHitFountainPlay(CharacterBone bone, Vector3 point, Vector3 normal, float offsetOnDir)
     {
-        ParticleSystem particle = null;
-        foreach (ParticleSystem p in m_particleBoolFountainList)
+        foreach (ParticleSystem p in m_particleBloodFountainList)
             if (!p.gameObject.activeSelf)
             {
                 Transform t = p.transform;
@@ -1191,9 +1187,9 @@ public class Character : MonoBehaviour, ISlideListener
 
                 if (t.GetChildCount() > 0)
                 {
-                    ParticleSystem pp = t.GetChild(0).particleSystem;
-                    if (pp != null)
-                        pp.Play();
+                    ParticleSystem childParticle = t.GetChild(0).particleSystem;
+                    if (childParticle != null)
+                        childParticle.Play();
                 }
 
                 p.Play();
@@ -1205,7 +1201,7 @@ public class Character : MonoBehaviour, ISlideListener
     {
         m_ragdollToAnimComponent.Stop();
 
-        foreach (ParticleSystem p in m_particleBoolFountainList)
+        foreach (ParticleSystem p in m_particleBloodFountainList)
             Destroy(p.gameObject);
 
         foreach (ParticleSystem p in m_particleHitList)

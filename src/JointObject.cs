@@ -10,10 +10,10 @@ public class JointObject : MonoBehaviour
     public Joint jointDrag;
 
     public float time = 100f;
-    Vector4 m_limitPosLeftJointOjbect;
-    Vector3 m_limitPosRightJointOjbect;
-    Vector3 m_limitPosTopJointOjbect;
-    Vector3 m_limitPosBottomJointOjbect;
+    Vector4 m_limitPosLeftJointObject;
+    Vector3 m_limitPosRightJointObject;
+    Vector3 m_limitPosTopJointObject;
+    Vector3 m_limitPosBottomJointObject;
     private Rigidbody m_connectedBody;
     private System.Collections.Hashtable m_argMoveJointObject = new System.Collections.Hashtable();
     private float m_sourceMassBody;
@@ -82,22 +82,22 @@ public class JointObject : MonoBehaviour
        
         // Left has the larger x and right the smaller, so x is held between the right and left
         // limits.
-        if (worldPosition.x > this.m_limitPosLeftJointOjbect.x)
+        if (worldPosition.x > this.m_limitPosLeftJointObject.x)
         {
-            worldPosition.x = this.m_limitPosLeftJointOjbect.x;
+            worldPosition.x = this.m_limitPosLeftJointObject.x;
         }
-        else if (worldPosition.x < this.m_limitPosRightJointOjbect.x)
+        else if (worldPosition.x < this.m_limitPosRightJointObject.x)
         {
-            worldPosition.x = this.m_limitPosRightJointOjbect.x;
+            worldPosition.x = this.m_limitPosRightJointObject.x;
         }
 
-        if (worldPosition.y > this.m_limitPosTopJointOjbect.y)
+        if (worldPosition.y > this.m_limitPosTopJointObject.y)
         {
-            worldPosition.y = this.m_limitPosTopJointOjbect.y;
+            worldPosition.y = this.m_limitPosTopJointObject.y;
         }
-        else if (worldPosition.y < this.m_limitPosBottomJointOjbect.y)
+        else if (worldPosition.y < this.m_limitPosBottomJointObject.y)
         {
-            worldPosition.y = this.m_limitPosBottomJointOjbect.y;
+            worldPosition.y = this.m_limitPosBottomJointObject.y;
         }
         this.m_argMoveJointObject["position"] = worldPosition;
         // The tween time is scaled by the frame time, so with time 100 and a 0.016 s frame it
@@ -111,17 +111,17 @@ public class JointObject : MonoBehaviour
         ScreenColliders colliders = Singleton<ScreenColliders>.Instance;
         // Each limit is moved 0.1 inward from its collider edge.
         float marginOffset = 0.1f;
-        this.m_limitPosLeftJointOjbect = colliders.bodyLeft.collider.bounds.min;
-        this.m_limitPosLeftJointOjbect.x -= marginOffset;
+        this.m_limitPosLeftJointObject = colliders.bodyLeft.collider.bounds.min;
+        this.m_limitPosLeftJointObject.x -= marginOffset;
 
-        this.m_limitPosRightJointOjbect = colliders.bodyRight.collider.bounds.max;
-        this.m_limitPosRightJointOjbect.x += marginOffset;
+        this.m_limitPosRightJointObject = colliders.bodyRight.collider.bounds.max;
+        this.m_limitPosRightJointObject.x += marginOffset;
 
-        this.m_limitPosTopJointOjbect = colliders.bodyTop.collider.bounds.min;
-        this.m_limitPosTopJointOjbect.y -= marginOffset;
+        this.m_limitPosTopJointObject = colliders.bodyTop.collider.bounds.min;
+        this.m_limitPosTopJointObject.y -= marginOffset;
 
-        this.m_limitPosBottomJointOjbect = colliders.bodyBottom.collider.bounds.max;
-        this.m_limitPosBottomJointOjbect.y += marginOffset;
+        this.m_limitPosBottomJointObject = colliders.bodyBottom.collider.bounds.max;
+        this.m_limitPosBottomJointObject.y += marginOffset;
     }
 
 }
