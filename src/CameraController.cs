@@ -179,7 +179,7 @@ public class CameraController : Singleton<CameraController> {
 	private void Follow() {
 		Vector3 dest = m_target.position;
 
-		Vector3 charPos = transform.position;
+		Vector3 newPosition;
 
 		// Both rates scale with frame time but cap at 0.15, so a long frame cannot jump the
 		// camera; at 60 fps smoothTime is about 0.167 and is capped.
@@ -188,7 +188,7 @@ public class CameraController : Singleton<CameraController> {
 			smoothTime = 0.15f;
 		}
 
-		charPos = Vector3.SmoothDamp(transform.position, dest, ref m_moveVelocity, smoothTime);
+		newPosition = Vector3.SmoothDamp(transform.position, dest, ref m_moveVelocity, smoothTime);
 
 		float turnSpeed = Time.deltaTime * 2.5f;
 		if (turnSpeed > 0.15f) {
@@ -196,8 +196,8 @@ public class CameraController : Singleton<CameraController> {
 		}
 
 		// Only x follows the target; height and zoom come from Move alone.
-		charPos.y = transform.position.y;
-		charPos.z = transform.position.z;
+		newPosition.y = transform.position.y;
+		newPosition.z = transform.position.z;
 
 
 
@@ -207,12 +207,12 @@ public class CameraController : Singleton<CameraController> {
 		// or left and below max x. Left of min with the target to the right, the camera does
 		// follow.
 		if (transform.position.x > m_minPosition.x && diffPosition.x < 0) {
-			charPos.x = transform.position.x;
+			newPosition.x = transform.position.x;
 		} else if (transform.position.x < m_maxPosition.x && diffPosition.x > 0) {
-			charPos.x = transform.position.x;
+			newPosition.x = transform.position.x;
 		}
 
-		transform.position = charPos; 
+		transform.position = newPosition; 
 
 
 		float diffAngle = 0;
@@ -224,9 +224,9 @@ public class CameraController : Singleton<CameraController> {
 			diffAngle = transform.position.x - m_distantionToTurnCamera;
 		}
 
-		Quaternion dest2 = Quaternion.AngleAxis(diffAngle * 10f, Vector3.up);
+		Quaternion targetRotation = Quaternion.AngleAxis(diffAngle * 10f, Vector3.up);
 
-		m_turnTransform.localRotation = Quaternion.Slerp(m_turnTransform.localRotation, dest2, turnSpeed);
+		m_turnTransform.localRotation = Quaternion.Slerp(m_turnTransform.localRotation, targetRotation, turnSpeed);
 
 
 	}
@@ -259,17 +259,17 @@ public class CameraController : Singleton<CameraController> {
 
 		transform.position = dest;
 
-		Vector3 ypo = Vector3.zero;
+		Vector3 topViewportPoint = Vector3.zero;
 		// Pins the top screen collider to the viewport edge at 1 minus topFactor, so it tracks the
 		// new zoom.
-		ypo.y = 1f - Singleton<ScreenColliders>.Instance.topFactor;
-		ypo.z = Camera.main.transform.position.z;
+		topViewportPoint.y = 1f - Singleton<ScreenColliders>.Instance.topFactor;
+		topViewportPoint.z = Camera.main.transform.position.z;
 
-		Vector3 wtp = Camera.main.ViewportToWorldPoint(ypo);
+		Vector3 topWorldPoint = Camera.main.ViewportToWorldPoint(topViewportPoint);
 
-		Vector3 halfPos = Singleton<ScreenColliders>.Instance.bodyTop.transform.position;
-		halfPos.y = wtp.y;
-		Singleton<ScreenColliders>.Instance.bodyTop.transform.position = halfPos;
+		Vector3 topColliderPosition = Singleton<ScreenColliders>.Instance.bodyTop.transform.position;
+		topColliderPosition.y = topWorldPoint.y;
+		Singleton<ScreenColliders>.Instance.bodyTop.transform.position = topColliderPosition;
 	}
 
 	public void Turn(float angle) {
@@ -296,7 +296,7 @@ public class CameraController : Singleton<CameraController> {
 		} 
 	}
 
-	private float m_fingerDistantion;
+	private float m_fingerDistance;
 
 	private float m_diffFingerDist;
 
@@ -315,12 +315,12 @@ public class CameraController : Singleton<CameraController> {
 			if (firstFinger.phase == TouchPhase.Began) {
 				m_firstFingerPreviousPosition = firstFinger.position;
 				m_firstFingerStartPosition = firstFinger.position;
-				m_fingerDistantion = Vector2.Distance(firstFinger.position, secondFinger.position);
+				m_fingerDistance = Vector2.Distance(firstFinger.position, secondFinger.position);
 			}
 			if (secondFinger.phase == TouchPhase.Began) {
 				m_secondFingerPreviousPosition = secondFinger.position;
 				m_secondFingerStartPosition = secondFinger.position;
-				m_fingerDistantion = Vector2.Distance(firstFinger.position, secondFinger.position);
+				m_fingerDistance = Vector2.Distance(firstFinger.position, secondFinger.position);
 			}
 
 			if (firstFinger.phase == TouchPhase.Moved && secondFinger.phase == TouchPhase.Moved) {
@@ -353,14 +353,14 @@ public class CameraController : Singleton<CameraController> {
 			// A non-tilt two-finger gesture is a pinch: fingers closing by 100 pixels zoom by +1
 			// in z, changes of 1 pixel or less are ignored.
 			if (!isRotationCamera && Singleton<CharacterChangeController>.Instance.CurrentCharacter.charState != Character.CharState.CS_RAGDOLL_DRAG) {
-				float fingerDistantion = Vector2.Distance (firstFinger.position, secondFinger.position);
+				float fingerDistance = Vector2.Distance (firstFinger.position, secondFinger.position);
 				
-				float dFingerDist = m_fingerDistantion - fingerDistantion;
+				float dFingerDist = m_fingerDistance - fingerDistance;
 				if (Mathf.Abs(dFingerDist) > 1) {
 					Move(new Vector3(0f, 0f, dFingerDist * 0.01f));
 				}
 				
-				m_fingerDistantion = fingerDistantion;
+				m_fingerDistance = fingerDistance;
 			}
 			
 		} else if (Input.touchCount == 0) {

@@ -132,8 +132,6 @@ public class DecalSystem : Singleton<DecalSystem>
                 // Moves the projector back toward the camera by decalProjectorOffset so that its
                 // volume covers the surface it hit.
                 Vector3 decalPosition = hitInfo.point - decalProjectorOffset * ray.direction.normalized;
-                Vector3 upCam = Camera.main.transform.up;
-                Vector3 deltagetCam = -Camera.main.transform.forward;
 
                 // Projects along the camera's view, with a random spin around that axis so
                 // repeated decals look different.
@@ -151,9 +149,7 @@ public class DecalSystem : Singleton<DecalSystem>
                 }
                 if (skinnedMeshRenderer != null)
                 {
-                    Mesh mesh = null;
-
-                    mesh = skinnedMeshRenderer.sharedMesh;
+                    Mesh mesh = skinnedMeshRenderer.sharedMesh;
 
                     if (mesh != null)
                     {

@@ -125,7 +125,7 @@ public class GuiBayButton : MonoBehaviour
 
                 if (labelPrice != null)
                 {
-                    labelPrice.text = price.ToString();
+                    labelPrice.text = price;
                 }
             }
 
@@ -136,40 +136,33 @@ public class GuiBayButton : MonoBehaviour
     /// <summary>
     /// The Caption and Price children are required; a missing one throws at GetComponent.
     /// </summary>
-    protected void Init(string price, Vector3 scalePrice, Vector3 PricePosition)
+    protected void Init(string price, Vector3 scalePrice, Vector3 pricePosition)
     {
         enabled = true;
         this.price = price;
 
-        GameObject gameObject = Utils.GetChildByName(this.gameObject, "Caption", true, true);
-        labelCaption = gameObject.GetComponent<UILabel>();
+        GameObject child = Utils.GetChildByName(this.gameObject, "Caption", true, true);
+        labelCaption = child.GetComponent<UILabel>();
      
-        gameObject.transform.localScale = Singleton<StoreController>.Instance.scaleCaption;
+        child.transform.localScale = Singleton<StoreController>.Instance.scaleCaption;
 
-        gameObject = Utils.GetChildByName(this.gameObject, "Price", true, true);
-        labelPrice = gameObject.GetComponent<UILabel>();
+        child = Utils.GetChildByName(this.gameObject, "Price", true, true);
+        labelPrice = child.GetComponent<UILabel>();
         labelPrice.depth = 4;
-        int index = PlayerPrefs.GetInt(name, 0);
+        int savedBought = PlayerPrefs.GetInt(name, 0);
         // Free items always show as bought, whatever is saved.
         if (m_isFree) 
         {
-            index = 1;
+            savedBought = 1;
         }
-        gameObject.transform.localScale = scalePrice;
-        gameObject.transform.localPosition = PricePosition; 
+        child.transform.localScale = scalePrice;
+        child.transform.localPosition = pricePosition; 
         labelCaption.transform.localPosition = Singleton<StoreController>.Instance.posCaption;
 
         // The store-wide setting replaces the typeWord set on the button.
         typeWord = Singleton<StoreController>.Instance.typeWordCaption;
 
-        if (index == 0)
-        {
-            isBought = false;
-        }
-        else
-        {
-            isBought = true;
-        }
+        isBought = savedBought != 0;
 
         IsEnabled = true;
     }
@@ -199,7 +192,6 @@ public class GuiBayButton : MonoBehaviour
                 float sideWidth = 100f;
                 if (bagScale.x > bagScale.y)
                 {
-                    float dlina = bagScale.x - bagScale.y;
                     sideHeight += Utils.RelPrecent(bagScale.y, bagScale.x);
                 }
                 else if (bagScale.x < bagScale.y)

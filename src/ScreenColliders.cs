@@ -37,39 +37,35 @@ public class ScreenColliders : Singleton<ScreenColliders> {
 			// Bodies only move outward here; a collider that already sits further out than the
 			// view edge stays put.
 			if(boundPoint.x < bodyLeft.transform.position.x){
-				float oldZ = bodyLeft.transform.position.z;
 				// Only x and y come from the view; each body keeps its own z.
-				boundPoint.z = oldZ;
+				boundPoint.z = bodyLeft.transform.position.z;
 				bodyLeft.transform.position = boundPoint;
 			}
 			boundPoint = Camera.main.ViewportToWorldPoint(new Vector3 (1-rigthFactor, 0.5f, Camera.main.transform.position.z-character.transform.position.z));
 			if(boundPoint.x > bodyRight.transform.position.x){
-				float oldZ = bodyRight.transform.position.z;
-				boundPoint.z = oldZ;
+				boundPoint.z = bodyRight.transform.position.z;
 				bodyRight.transform.position = boundPoint;
 			}
 			
 			boundPoint = Camera.main.ViewportToWorldPoint(new Vector3 (0.5f, 1-topFactor, Camera.main.transform.position.z-character.transform.position.z));
 			if(boundPoint.y < bodyTop.transform.position.y){
-				float oldZ = bodyTop.transform.position.z;
-				boundPoint.z = oldZ;
+				boundPoint.z = bodyTop.transform.position.z;
 				bodyTop.transform.position = boundPoint;
 			}
 		}
 		
 		// The top body is set again here whether or not auto-calculation is on, so this always
 		// overrides the outward-only check above.
-		Vector3 bottonPoint = Camera.main.ViewportToWorldPoint(new Vector3 (0.5f, 1-topFactor, Camera.main.transform.position.z-character.transform.position.z));
-		float oldZPosition = bodyTop.transform.position.z;
-		bottonPoint.z = oldZPosition;
-		bodyTop.transform.position = bottonPoint;
+		Vector3 topPoint = Camera.main.ViewportToWorldPoint(new Vector3 (0.5f, 1-topFactor, Camera.main.transform.position.z-character.transform.position.z));
+		topPoint.z = bodyTop.transform.position.z;
+		bodyTop.transform.position = topPoint;
 		
 		Vector3 posLeft = Camera.main.ViewportToWorldPoint(new Vector3 (0, 0.5f, Camera.main.transform.position.z-character.transform.position.z));
 		// Gap between the left body and the true left edge of the view, plus 0.25; the camera x
 		// range is mirrored around zero from it.
-		float max = bodyLeft.transform.position.x -  posLeft.x + 0.25f;
-		Singleton<CameraController>.Instance.m_minPosition.x = max;
-		Singleton<CameraController>.Instance.m_maxPosition.x = -max;
+		float cameraMinX = bodyLeft.transform.position.x -  posLeft.x + 0.25f;
+		Singleton<CameraController>.Instance.m_minPosition.x = cameraMinX;
+		Singleton<CameraController>.Instance.m_maxPosition.x = -cameraMinX;
 		OnCollidersCalculated();
 	}
 	
@@ -79,9 +75,7 @@ public class ScreenColliders : Singleton<ScreenColliders> {
 		Utils.SetLayer(geom, 9);
 		GameObject goRight = Utils.GetChildByName(geom, "ScreenBodyRight");
 		GameObject goLeft = Utils.GetChildByName(geom, "ScreenBodyLeft");
-		// The child named "ScreenBodyBottom" is kept as the bottom body despite this variable
-		// name.
-		GameObject goTop = Utils.GetChildByName(geom, "ScreenBodyBottom");
+		GameObject goBottom = Utils.GetChildByName(geom, "ScreenBodyBottom");
 		
 		if(goRight != null){
 			goRight.transform.parent = this.transform;
@@ -91,9 +85,9 @@ public class ScreenColliders : Singleton<ScreenColliders> {
 			goLeft.transform.parent = this.transform;
 			this.bodyLeft = goLeft;
 		}
-		if(goTop != null){
-			goTop.transform.parent = this.transform;
-			this.bodyBottom = goTop;
+		if(goBottom != null){
+			goBottom.transform.parent = this.transform;
+			this.bodyBottom = goBottom;
 		}
 		
 		// Recomputes only after the found bodies have been reparented and stored.
@@ -101,7 +95,6 @@ public class ScreenColliders : Singleton<ScreenColliders> {
 	}
 	
 	private void Start(){
-		JointObject joint = (JointObject)FindObjectOfType(typeof(JointObject));
 		EventManager.NotifyLoadedScreenColliders();
 	}
 	

@@ -226,8 +226,7 @@ public class WeaponController : Singleton<WeaponController>
         {
             position = Singleton<ScreenColliders>.Instance.CorrectPoisition(position, marginBorderLeft, marginBorderRight, marginBorderTop, marginBorderBottom);
 
-            Weapon w = m_currWeaponPrefab.InitWeapon(position, direction, increaseForce, isAddForce);
-            weapon = w;
+            weapon = m_currWeaponPrefab.InitWeapon(position, direction, increaseForce, isAddForce);
         }
 
         return weapon;
@@ -236,10 +235,9 @@ public class WeaponController : Singleton<WeaponController>
     //create projectil by click
     public Weapon InitWeapon(Vector3 position, GameObject pickObject, Vector3 pickPosition)
     {
-        Weapon weapon = null;
-        Vector3 position2;
+        Vector3 worldPosition;
         Vector3 direction;
-        Vector3 increaseForce = targetWeapon.position;
+        Vector3 aimPoint = targetWeapon.position;
         Vector3 addForce = new Vector3(0, 0, 0);
         if (m_currWeaponPrefab == null)
             return null;
@@ -252,32 +250,30 @@ public class WeaponController : Singleton<WeaponController>
 
         if (m_isSniperMode && false == IsJointCurrentWeapon)
         {
-            Vector3 targetScreenPos = Vector3.zero;
             // Sniper aim runs from a near point on the ray, at depth 0.5, toward a far point under
             // the cursor.
-            increaseForce = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, Camera.main.transform.position.z));
+            aimPoint = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, Camera.main.transform.position.z));
 
             Singleton<CameraController>.Instance.DisableFollow();
-            position2 = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, 0.5f));
-            Vector3 cameraPos = Camera.main.transform.position;
-            direction = (increaseForce - position2).normalized;
+            worldPosition = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, 0.5f));
+            direction = (aimPoint - worldPosition).normalized;
             // Random jitter of up to 0.01 on x and y, applied before clamping, so repeated shots
             // spread a little.
             direction.x += UnityEngine.Random.Range(-0.01f, 0.01f);
             direction.y += UnityEngine.Random.Range(-0.01f, 0.01f);
             direction = CorrectSniperDirection(direction);
-            float d = Vector3.Distance(position2, targetWeapon.position);
+            float d = Vector3.Distance(worldPosition, targetWeapon.position);
             // The push grows with distance: for d = 3 the base force is direction * 60.
             addForce = direction * (d * 20);
             addForce.y += d * UnityEngine.Random.Range(m_sniperRangeIncreaseForceOnY.x, m_sniperRangeIncreaseForceOnY.y);
         }
         else
         {
-            position2 = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, Camera.main.transform.position.z));
-            position2 = Singleton<ScreenColliders>.Instance.CorrectPoisition(position2, marginBorderLeft, marginBorderRight, marginBorderTop, marginBorderBottom);
-            position2.z = targetWeapon.position.z + createWeaponPositionZ;
-            direction = (increaseForce - position2).normalized;
-            float d = Vector3.Distance(position2, targetWeapon.position);
+            worldPosition = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, Camera.main.transform.position.z));
+            worldPosition = Singleton<ScreenColliders>.Instance.CorrectPoisition(worldPosition, marginBorderLeft, marginBorderRight, marginBorderTop, marginBorderBottom);
+            worldPosition.z = targetWeapon.position.z + createWeaponPositionZ;
+            direction = (aimPoint - worldPosition).normalized;
+            float d = Vector3.Distance(worldPosition, targetWeapon.position);
             addForce.y += d * UnityEngine.Random.Range(35f, 45f);
             // Direction is normalized, so |y| >= 1 means a purely vertical throw; a small positive
             // x keeps it from going straight up or down.
@@ -315,8 +311,8 @@ public class WeaponController : Singleton<WeaponController>
                 // The second end is made kinematic so it stays where it is moved.
                 m_currWeaponJoint.m_secondtJoint.rigidbody.isKinematic = true;
                 m_currWeaponJoint.m_secondtJoint.transform.rotation = Quaternion.identity;
-                position2 = Singleton<ScreenColliders>.Instance.CorrectPoisition(position2, 0.1f, 0.1f, 0.1f, 0);
-                m_currWeaponJoint.MoveToJoint(position2);
+                worldPosition = Singleton<ScreenColliders>.Instance.CorrectPoisition(worldPosition, 0.1f, 0.1f, 0.1f, 0);
+                m_currWeaponJoint.MoveToJoint(worldPosition);
                 Singleton<CharacterChangeController>.Instance.CurrentCharacter.SetState(Character.CharState.CS_RAGDOLL_FREE);
 
                 EventManager.NotifyJointsWeaponAttachToScene(m_currWeaponJoint);
@@ -326,7 +322,7 @@ public class WeaponController : Singleton<WeaponController>
         }
         else
         {
-           w = m_currWeaponPrefab.InitWeapon(position2, direction, addForce);
+           w = m_currWeaponPrefab.InitWeapon(worldPosition, direction, addForce);
            if (m_isSniperMode && null != w)
            {
                // The camera follows the sniper shot; follow was turned off above before aiming.
@@ -335,9 +331,7 @@ public class WeaponController : Singleton<WeaponController>
 
         }
 
-        weapon = w;
-
-        return weapon;
+        return w;
     }
 
 
@@ -366,10 +360,8 @@ public class WeaponController : Singleton<WeaponController>
 	/// </summary>
 	public Weapon InitWeapon(Vector3 position, Vector3 beginPos)
 	{        
-		Weapon weapon = null;
-
 		Vector3 increaseForce = targetWeapon.position;
-		Vector3 screenPos = Vector3.zero;
+		Vector3 worldPosition = Vector3.zero;
 		Vector3 direction;
         Vector3 addForce = new Vector3(0, 0, 0);
 		if (m_currWeaponPrefab == null)
@@ -383,14 +375,14 @@ public class WeaponController : Singleton<WeaponController>
             Vector3 target = Camera.main.ScreenToWorldPoint(new Vector3(position.x,
                                                                                  position.y,
                                                                                  Camera.main.transform.position.z*2));
-            screenPos = Camera.main.ScreenToWorldPoint(new Vector3(beginPos.x, beginPos.y, 0.5f));
-            direction = (target - screenPos).normalized;
+            worldPosition = Camera.main.ScreenToWorldPoint(new Vector3(beginPos.x, beginPos.y, 0.5f));
+            direction = (target - worldPosition).normalized;
 
             direction = CorrectSniperDirection(direction);
 
             // In sniper mode the force scales with drag length; otherwise it scales with the
             // target's distance from targetWeapon.
-            float d = Vector3.Distance(target, screenPos);
+            float d = Vector3.Distance(target, worldPosition);
             addForce = direction * (d * 20);
             addForce.y += d * UnityEngine.Random.Range(m_sniperRangeIncreaseForceOnY.x, m_sniperRangeIncreaseForceOnY.y);
         }
@@ -400,9 +392,9 @@ public class WeaponController : Singleton<WeaponController>
                                                                    position.y,
                                                                    Camera.main.transform.position.z));
             target.z = targetWeapon.position.z;
-            screenPos = Camera.main.ScreenToWorldPoint(new Vector3(beginPos.x, beginPos.y, Camera.main.transform.position.z));
-            screenPos.z = targetWeapon.position.z + createWeaponPositionZ;
-            direction = (target - screenPos).normalized;
+            worldPosition = Camera.main.ScreenToWorldPoint(new Vector3(beginPos.x, beginPos.y, Camera.main.transform.position.z));
+            worldPosition.z = targetWeapon.position.z + createWeaponPositionZ;
+            direction = (target - worldPosition).normalized;
 
             float d = Vector3.Distance(target, targetWeapon.position);
             addForce.y += d * UnityEngine.Random.Range(35f, 45f);
@@ -415,17 +407,15 @@ public class WeaponController : Singleton<WeaponController>
             }
             // Clamping happens after the direction is computed, so the aim comes from the
             // unclamped start point.
-            screenPos = Singleton<ScreenColliders>.Instance.CorrectPoisition(screenPos, marginBorderLeft, marginBorderRight, marginBorderTop, marginBorderBottom);
+            worldPosition = Singleton<ScreenColliders>.Instance.CorrectPoisition(worldPosition, marginBorderLeft, marginBorderRight, marginBorderTop, marginBorderBottom);
         }
 
-        Weapon w = m_currWeaponPrefab.InitWeapon(screenPos, direction, addForce);
+        Weapon w = m_currWeaponPrefab.InitWeapon(worldPosition, direction, addForce);
         if (m_isSniperMode && null != w)
         {    
             Singleton<CameraController>.Instance.EnableFollow(w.transform);
         }
-        weapon = w;
-
-		return weapon;
+		return w;
 	}
 
     /// <summary>
@@ -501,10 +491,10 @@ public class WeaponController : Singleton<WeaponController>
     /// </summary>
     public void ShotWeaponUpdate(Vector3 position, bool immediatelySet = false)
     {
-        Vector3 targetScreenPos = Camera.main.ScreenToWorldPoint(new Vector3(position.x,
+        Vector3 previewPosition = Camera.main.ScreenToWorldPoint(new Vector3(position.x,
                                                                                      position.y,
                                                                                      Camera.main.transform.position.z - targetShowWeapon.position.z));
-        targetScreenPos.z = targetShowWeapon.position.z;
+        previewPosition.z = targetShowWeapon.position.z;
 
         if (false == m_shotWeapon.gameObject.activeSelf)
             m_shotWeapon.gameObject.SetActive(true);
@@ -512,55 +502,53 @@ public class WeaponController : Singleton<WeaponController>
         newTargetPosition.y -= 0.2f;
         if (m_isSniperMode)
         {
-            targetScreenPos = Camera.main.ScreenToWorldPoint(new Vector3(position.x,
+            previewPosition = Camera.main.ScreenToWorldPoint(new Vector3(position.x,
                                                                                      position.y,
                                                                                      0.5f));
             Vector3 targetPos = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, Camera.main.transform.position.z));
 
-            Vector3 startPos = Vector3.zero;
-            Vector3 cameraPos = Camera.main.transform.position;
-            Vector3 direction4Forward =  (targetPos - targetScreenPos).normalized;
+            Vector3 direction4Forward =  (targetPos - previewPosition).normalized;
 
             // In sniper mode the preview is moved far off screen, so only Shotting's own effect
             // shows.
             m_shotWeapon.transform.position = new Vector3(10000,0,0);
-                m_shotWeapon.Shotting(targetScreenPos, direction4Forward * -1);
+                m_shotWeapon.Shotting(previewPosition, direction4Forward * -1);
         }
         else
         {
-            targetScreenPos = Singleton<ScreenColliders>.Instance.CorrectPoisition(targetScreenPos, marginShotWeaponBorderLeft, marginShotWeaponBorderRight, marginShotWeaponBorderTop, marginBorderBottom);
+            previewPosition = Singleton<ScreenColliders>.Instance.CorrectPoisition(previewPosition, marginShotWeaponBorderLeft, marginShotWeaponBorderRight, marginShotWeaponBorderTop, marginBorderBottom);
 
 
             // World y is kept at 0.45 or above.
-            if (targetScreenPos.y < 0.45f)
+            if (previewPosition.y < 0.45f)
             {
-                targetScreenPos.y = 0.45f;
+                previewPosition.y = 0.45f;
             }
 
             // When the preview is within 1 unit of the show target on both x and y, it is pushed
             // up. For x 0.5 away and y 0.2 above, the lift is 0.5 * 0.8 * 1.05 = 0.42.
             if (Singleton<CharacterChangeController>.Instance.CurrentCharacter.charState == Character.CharState.CS_ANIM)
             {
-                float yLimit = targetScreenPos.y - targetShowWeapon.position.y;
+                float yLimit = previewPosition.y - targetShowWeapon.position.y;
                 float yMaxLimit = 1.0f;
                 if (yLimit < yMaxLimit)
                 {
-                    float xLimit = Mathf.Abs(targetScreenPos.x - targetShowWeapon.position.x);
+                    float xLimit = Mathf.Abs(previewPosition.x - targetShowWeapon.position.x);
                     float xMaxLimit = 1.0f;
 
                     if (xLimit < xMaxLimit)
                     {
-                        targetScreenPos.y += (xMaxLimit - xLimit) * (yMaxLimit - yLimit) * 1.05f;
+                        previewPosition.y += (xMaxLimit - xLimit) * (yMaxLimit - yLimit) * 1.05f;
                     }
                 }
             }
 
-            Vector3 direction4Forward = (newTargetPosition - targetScreenPos).normalized;
+            Vector3 direction4Forward = (newTargetPosition - previewPosition).normalized;
             if(immediatelySet)
-                m_shotWeapon.gameObject.transform.position = targetScreenPos;
+                m_shotWeapon.gameObject.transform.position = previewPosition;
             else
                 m_shotWeapon.gameObject.transform.position = Vector3.Lerp(m_shotWeapon.gameObject.transform.position,
-                                                                                    targetScreenPos, Time.deltaTime * 5);
+                                                                                    previewPosition, Time.deltaTime * 5);
             m_shotWeapon.gameObject.transform.forward = direction4Forward;
             m_shotWeapon.Shotting();
         }
