@@ -46,10 +46,10 @@ public class BriefingController : Singleton<BriefingController>
 
     private void Awake()
     {
-        LoadParametres("BuildSettings/Settings");
+        LoadParameters("BuildSettings/Settings");
         // The keys file is merged into the settings already loaded, so only the first load clears
         // them. A name present in both files makes Dictionary.Add throw.
-        LoadParametres("BuildSettings/SettingsKeys", false);
+        LoadParameters("BuildSettings/SettingsKeys", false);
 
         // Needs a "nameHero" entry in the loaded settings. A missing key throws here.
         m_brief1Label.text = "TRY " + m_settings["nameHero"].ToUpper() + "'S STRENGTH.";
@@ -63,15 +63,7 @@ public class BriefingController : Singleton<BriefingController>
 
         // Only 1 means the tutorial was finished before. Any other value, including the default 0
         // for a missing key, means it was not.
-        int value = PlayerPrefs.GetInt("WasBriefing", 0);
-        if (value == 1)
-        {
-            m_wasBriefing = true;
-        }
-        else
-        {
-            m_wasBriefing = false;
-        }
+        m_wasBriefing = PlayerPrefs.GetInt("WasBriefing", 0) == 1;
 
         // Task order follows child order under m_parentOfTasks. A child without BriefingTask is
         // added as null.
@@ -86,7 +78,7 @@ public class BriefingController : Singleton<BriefingController>
     /// загружаем настройки билда
     /// </summary>
     /// <param name="pathFile"></param>
-    private void LoadParametres(string pathFile,bool needClear=true)
+    private void LoadParameters(string pathFile,bool needClear=true)
     {
         if (needClear) m_settings.Clear();
         // Читаем загруженный контент для последующей работы
@@ -103,13 +95,13 @@ public class BriefingController : Singleton<BriefingController>
                 {
                     // Each element with a "name" attribute adds one entry, mapping name to its
                     // "value" attribute. Elements without "name" are skipped.
-                    string value = reader.GetAttribute("name");
-                    string key;
-                    if (value != null)
+                    string settingName = reader.GetAttribute("name");
+                    string settingValue;
+                    if (settingName != null)
                     {
-                        key = reader.GetAttribute("value");
+                        settingValue = reader.GetAttribute("value");
 
-                        m_settings.Add(value, key);
+                        m_settings.Add(settingName, settingValue);
                     }
                 }
             }
@@ -138,7 +130,7 @@ public class BriefingController : Singleton<BriefingController>
         // bar, ragdoll control, weapon panels and the listed buttons are off, and each task turns
         // on only what it needs.
         InputController.Instance.m_inputRecognizers.SetActive(!_enabled);
-        m_guiMiniGamePanelController.SetDisableInBriginf(_enabled);
+        m_guiMiniGamePanelController.SetDisableInBriefing(_enabled);
         StoreController.Instance.SetEnabledStore(!_enabled);
         MoneyBar.Instance.clickEnabled = !_enabled;
 

@@ -67,18 +67,18 @@ public class BriefingTask : MonoBehaviour
             Transform layerHolder = holder.GetChild(i);
             for (int j = 0; j < layerHolder.childCount; j++)
             {
-                Transform colider = layerHolder.GetChild(j);
-                if (colider.collider != null)
+                Transform child = layerHolder.GetChild(j);
+                if (child.collider != null)
                 {
                     // The ignored collider is kept on even while its group is being disabled.
-                    if (m_ignoreColliderWhenEnable && colider.collider.Equals(m_ignoreColliderWhenEnable) &&
+                    if (m_ignoreColliderWhenEnable && child.collider.Equals(m_ignoreColliderWhenEnable) &&
                         !_enable)
                     {
-                        colider.collider.enabled = true;
+                        child.collider.enabled = true;
                     }
                     else
                     {
-                        colider.collider.enabled = _enable;
+                        child.collider.enabled = _enable;
                     }
                 }
             }

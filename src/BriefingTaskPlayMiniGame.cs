@@ -39,7 +39,7 @@ public class BriefingTaskPlayMiniGame : BriefingTask
         if (enabled)
         {
             // Clears the briefing lock on the mini-game panel before hiding it and moving on.
-            guiMiniGamePanelController.SetDisableInBriginf(false);
+            guiMiniGamePanelController.SetDisableInBriefing(false);
             guiMiniGamePanelController.Hide();
 
             Complete();

@@ -21,7 +21,7 @@ public class GuiMiniGamePanelController : MonoBehaviour
         m_panel.SetActive(false);
     }
 
-    public void SetDisableInBriginf(bool isDisable)
+    public void SetDisableInBriefing(bool isDisable)
     {
         foreach (UIButtonMessage button in m_buttons)
             button.enabled = !isDisable;

@@ -17,11 +17,7 @@ public class MoceanController : Singleton<MoceanController> {
 			// Before the briefing finishes, only the flag is stored; OnBriefingCompleted applies
 			// it later.
 			if(Singleton<BriefingController>.Instance.wasBriefing){
-				if(!m_isEnabled){
-					m_bannerAnchorHide.SetActive(true);
-				}else{
-					m_bannerAnchorHide.SetActive(false);
-				}
+				m_bannerAnchorHide.SetActive(!m_isEnabled);
 			}
 		}
 	}
