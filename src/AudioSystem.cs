@@ -16,12 +16,9 @@ public class AudioSystem : Singleton<AudioSystem>
         set
         {
             this.m_isEnabled = value;
-            float volume = 1f;
             if (this.m_isEnabled == false)
             {
-                volume = 0f;
-                // NGUI sounds are set to half volume when on and silent when off, and the local
-                // volume is not applied.
+                // NGUI sounds are set to half volume when on and silent when off.
                 NGUITools.soundVolume = 0f;
             }
             else
@@ -62,11 +59,11 @@ public class AudioSystem : Singleton<AudioSystem>
         }
 	}
 
-    public void Play(AudioSource source, bool isRandomPich = true, bool isAdd = false)
+    public void Play(AudioSource source, bool isRandomPitch = true, bool isAdd = false)
     {
         if (this.m_isEnabled)
         {
-            if (isRandomPich)
+            if (isRandomPitch)
             {
                 // A pitch between 0.97 and 1.03 keeps repeated sounds from sounding identical.
                 source.pitch = UnityEngine.Random.Range(0.97f, 1.03f);

@@ -61,8 +61,7 @@ public class CamFollow : MonoBehaviour
                 Vector3 direction = (this.target.position - transform.position).normalized;
                 // The goal point sits one unit short of the target along the line from the camera.
                 Vector3 posTarget = this.target.position - direction;
-                Vector3 pos = Vector3.SmoothDamp(transform.position, posTarget, ref this.positionVelocity, this.smoothTime);
-                transform.position = pos;
+                transform.position = Vector3.SmoothDamp(transform.position, posTarget, ref this.positionVelocity, this.smoothTime);
             }
         }
         else

@@ -24,11 +24,11 @@ public class CharacterChangeController : Singleton<CharacterChangeController> {
 	}
 
 	private string m_currentCharacterName;
-	private float m_characterStregth;
+	private float m_characterStrength;
 
 	private int m_delayReestablish;
-	private Character.CharState m_previewCharState;
-	private Vector3 m_previewPosition;
+	private Character.CharState m_savedCharState;
+	private Vector3 m_savedPosition;
 
 	public struct BoneOrientation {
 		public Vector3			position;
@@ -48,8 +48,8 @@ public class CharacterChangeController : Singleton<CharacterChangeController> {
 
 	public void SetCharacter(string name) {
 		// The name is saved but not used here; every call loads the same Hero prefab.
-		GameObject pref = (GameObject)Instantiate(Resources.Load("Prefabs/Hero"));
-		Character otherChar = pref.GetComponent<Character>();
+		GameObject heroObject = (GameObject)Instantiate(Resources.Load("Prefabs/Hero"));
+		Character otherChar = heroObject.GetComponent<Character>();
 
 		Singleton<WeaponController>.Instance.targetHead = otherChar.targetHead;
 		Singleton<WeaponController>.Instance.targetShowWeapon = otherChar.targetShowWeapon;
@@ -59,8 +59,8 @@ public class CharacterChangeController : Singleton<CharacterChangeController> {
 		if (m_currentCharacter != null) {
 			// A figure that was a ragdoll before the swap starts as a ragdoll, so the swap does
 			// not snap it back to animation.
-			if (m_previewCharState == Character.CharState.CS_RAGDOLL_DRAG ||
-			    m_previewCharState == Character.CharState.CS_RAGDOLL_FREE) {
+			if (m_savedCharState == Character.CharState.CS_RAGDOLL_DRAG ||
+			    m_savedCharState == Character.CharState.CS_RAGDOLL_FREE) {
 				otherChar.isStartStateRagdoll = true;
 			}
 
@@ -90,9 +90,9 @@ public class CharacterChangeController : Singleton<CharacterChangeController> {
 	/// position from the argument.
 	/// </summary>
 	public void SaveCharacter(Character character) {
-		m_previewPosition = character.CharacterPosition;
-		m_previewCharState = m_currentCharacter.charState;
-		m_characterStregth = m_currentCharacter.currStrength;
+		m_savedPosition = character.CharacterPosition;
+		m_savedCharState = m_currentCharacter.charState;
+		m_characterStrength = m_currentCharacter.currStrength;
 		m_delayReestablish = m_currentCharacter.guiTimer.currSecond;
 	}
 
@@ -102,16 +102,16 @@ public class CharacterChangeController : Singleton<CharacterChangeController> {
 		// position.
 		if (m_isCharacterLoaded) {
 			float borderMargin = character.ragdollToAnimComponent.borderMarginToRelTrans;
-			Vector3 dest = Singleton<ScreenColliders>.Instance.CorrectPoisition(m_previewPosition, borderMargin, borderMargin, 0f, 0f);
+			Vector3 dest = Singleton<ScreenColliders>.Instance.CorrectPoisition(m_savedPosition, borderMargin, borderMargin, 0f, 0f);
 			dest.y = character.transform.position.y;
 			dest.z = character.transform.position.z;
 			character.transform.position = dest;
 			
 			// A strength of zero or less also carries over the remaining recovery delay.
-			if (m_characterStregth <= 0) {
+			if (m_characterStrength <= 0) {
 				character.delayReestablishStregth = m_delayReestablish;
 			}
-			m_currentCharacter.currStrength = m_characterStregth;
+			m_currentCharacter.currStrength = m_characterStrength;
 		} else {
 			m_isCharacterLoaded = true;
 		}

@@ -92,7 +92,7 @@ public class ClothesController : Singleton<ClothesController> {
 		hat.transform.parent = m_currentCharacter.hatPivot;
 		hat.transform.localPosition = Vector3.zero;
 		hat.transform.localRotation = Quaternion.identity;
-		hat.transform.localScale = new Vector3(1f, 1f, 1f);
+		hat.transform.localScale = Vector3.one;
 
 
 		Transform hatBone = hat.transform.GetChild(0);

@@ -17,8 +17,8 @@ public class EmitterManager : Singleton<EmitterManager>
         {
             for (int i = 0; i < this.maxCountEmitters; i++)
             {
-                ParticleEmitter emitter = ((GameObject)GameObject.Instantiate(this.emitter)).GetComponent<ParticleEmitter>();
-                m_emitters.Add(emitter);
+                ParticleEmitter instance = ((GameObject)GameObject.Instantiate(this.emitter)).GetComponent<ParticleEmitter>();
+                m_emitters.Add(instance);
             }
         }
 	}

@@ -69,14 +69,12 @@ public class Utils : MonoBehaviour {
 	
 	public static float RelPrecent(float min, float max){
 		// Percent change from min to max, e.g. 50 to 75 gives 50; a min of zero divides by zero.
-		float res = (max - min)/min * 100;
-		return res;
+		return (max - min)/min * 100;
 	}
 	
-	public static float ValuePrecent(float val, float precent){
+	public static float ValuePrecent(float val, float percent){
 		// Reduces val by the given percent, e.g. 200 with 25 gives 150.
-		float res = val - val /100 * precent;
-		return res;
+		return val - val /100 * percent;
 	}
 	
 	public static string ConvertCapitalWord(string source)
